@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class GearBehavior : MonoBehaviour
+{
+	public bool HasDriver;
+	public GearBehavior Driver;
+	public float Speed = 1f;
+	public float SpeedRatio = 1f;
+	
+	void Start()
+	{
+		
+	}
+
+	void Update()
+	{
+		if(this.HasDriver)
+		{
+			// A driven gear follows its driver's Speed, scaled by SpeedRatio, in degrees per
+			// second.
+			this.transform.Rotate(new Vector3(0, 1, 0), this.Driver.Speed * this.SpeedRatio * Time.deltaTime);
+		}
+		else
+		{
+			this.transform.Rotate(new Vector3(0, 1, 0), this.Speed * Time.deltaTime);
+		}
+	}
+}

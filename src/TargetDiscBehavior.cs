@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class TargetDiscBehavior : MonoBehaviour {
+	public float SpinSpeed = 1f;
+	public GameObject Target;
+	
+	// Update is called once per frame
+
+	void Update () {
+		// SpinSpeed is degrees per second about the local up axis.
+		transform.Rotate (new Vector3(0f,1f,0f), SpinSpeed * Time.deltaTime);
+	}
+}

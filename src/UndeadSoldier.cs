@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Type tag with no behaviour beyond Undead.
+/// </summary>
+public class UndeadSoldier : Undead
+{
+
+	
+}
