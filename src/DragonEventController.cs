@@ -14,18 +14,22 @@ public class DragonEventController : MonoBehaviour {
 	
 	public void PlayDragonFlySound ()
 	{
+		DragonFly_AudioSource.Play ();
 	}
 
 	public void StopDragonFlySound ()
 	{
+		DragonFly_AudioSource.Stop ();
 	}
 
 	public void PlayDragonRoarSound()
 	{
+		DragonRoar_AudioSource.Play ();
 	}
 
 	public void StopDragonRoarSound()
 	{
+		DragonRoar_AudioSource.Stop ();
 	}
 
 }

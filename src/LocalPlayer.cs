@@ -178,8 +178,8 @@ public class LocalPlayer : MonoBehaviour
             // sliding across the jump. Otherwise it lerps on the ground and extrapolates in the
             // air.
             if (justTeleported)
-                networkPlayer.SetAvatarInterpolationMode(AvatarInterpolationMode.None);
-            else networkPlayer.SetAvatarInterpolationMode(playerMotion.OnGround ? AvatarInterpolationMode.Lerp : AvatarInterpolationMode.Extrapolate);
+                networkPlayer.SetAvatarInterpolationMode(RemoteBattlePlayer.AvatarInterpolationMode.None);
+            else networkPlayer.SetAvatarInterpolationMode(playerMotion.OnGround ? RemoteBattlePlayer.AvatarInterpolationMode.Walking : RemoteBattlePlayer.AvatarInterpolationMode.Jumping);
             // The HP bar is refreshed every frame from the networked HP.
             Instance.UpdateHP(networkPlayer.HP);
 
@@ -541,12 +541,12 @@ public class LocalPlayer : MonoBehaviour
     void OnEvent(byte eventcode, object content, int senderid)
     {
         // content must be a boxed int that converts to GameState.
-        if (eventcode == (byte)EventCode.GameStateChanged)
+        if (eventcode == LevelDirector.GameStateChangeEvent)
             OnGameStateChanged((GameState)(int)content);
     }
 
     /// <summary>
-    /// WIN or LOSE freezes all rigidbody motion and shows the end dialog. PLAY restores the
+    /// WIN or LOSE freezes all rigidbody motion and shows the end dialog. PLAYING restores the
     /// rotation-only freeze, hides the dialog and refills HP.
     /// </summary>
     public void OnGameStateChanged(GameState newGameState)
@@ -558,7 +558,7 @@ public class LocalPlayer : MonoBehaviour
             gameObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeAll;
             hud.ShowEndGameDialog(newGameState == GameState.WIN);
         }
-        else if (newGameState == GameState.PLAY)
+        else if (newGameState == GameState.PLAYING)
         {
             gameObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation;
             hud.HideEndGameDialog();

@@ -6,7 +6,7 @@ using Solbezo;
 /// <summary>
 /// Gaze cursor whose size grows with distance so it looks the same size on screen.
 /// </summary>
-public class MagicCursor : Cursor
+public class MagicCursor : Solbezo.Cursor
 {
 	Transform eyeTransform;
     public Image radialImage;

@@ -15,5 +15,6 @@ public class OptionsController : MonoBehaviour {
 	{
 		//The scale from 25% to 100%.
 		float scale = 0.25f + quality.value * 0.75f;
+		UnityEngine.VR.VRSettings.renderScale = scale;
 	}
 }

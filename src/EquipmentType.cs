@@ -1,0 +1,6 @@
+public enum EquipmentType {
+	Crossbow,
+	Armor,
+	Cape,
+	Feather
+}

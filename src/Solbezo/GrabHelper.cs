@@ -1,0 +1,23 @@
+using UnityEngine;
+
+namespace Solbezo
+{
+	/// <summary>
+	/// The effect the grab module spawns for the length of a grab.
+	/// </summary>
+	public class GrabHelper : MonoBehaviour
+	{
+		public virtual void Start()
+		{
+		}
+
+		/// <summary>
+		/// Called each frame of the grab with the grabbed object's position, the point it is carried
+		/// towards and the camera's position.
+		/// </summary>
+		public virtual void SetGrabPositions(Vector3 position, Vector3 targetPosition, Vector3 cameraPosition)
+		{
+			transform.position = position;
+		}
+	}
+}

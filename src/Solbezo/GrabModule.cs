@@ -1,0 +1,66 @@
+using UnityEngine;
+
+namespace Solbezo
+{
+	/// <summary>
+	/// While the touch is held, grabs the GrabbableObject under the gaze and carries it along the
+	/// gaze at the distance it was grabbed; releasing the touch lets go.
+	/// </summary>
+	public class GrabModule : MonoBehaviour
+	{
+		/// <summary>
+		/// The scene's grab module.
+		/// </summary>
+		public static GrabModule Grab { get; private set; }
+
+		public GrabHelper HelperPrefab;
+		public float CarrySpeed = 10f;
+
+		public GameObject GrabbedObject { get; private set; }
+
+		GrabHelper helper;
+		float grabDistance;
+
+		void Awake()
+		{
+			Grab = this;
+		}
+
+		void Update()
+		{
+			Ray ray = new Ray(transform.position, transform.forward);
+			RaycastHit hit;
+			if (!InputManager.ControllerState.IsTouching)
+				EndGrab();
+			else if (GrabbedObject == null && Physics.Raycast(ray, out hit))
+			{
+				GrabbableObject grabbable = hit.collider.GetComponentInParent<GrabbableObject>();
+				if (grabbable != null)
+				{
+					EndGrab();
+					GrabbedObject = grabbable.gameObject;
+					grabDistance = hit.distance;
+					helper = Instantiate(HelperPrefab) as GrabHelper;
+				}
+			}
+			if (GrabbedObject == null)
+				return;
+
+			Vector3 target = ray.GetPoint(grabDistance);
+			Transform grabbed = GrabbedObject.transform;
+			grabbed.position = Vector3.Lerp(grabbed.position, target, CarrySpeed * Time.deltaTime);
+			helper.SetGrabPositions(grabbed.position, target, transform.position);
+		}
+
+		/// <summary>
+		/// Lets go of the grabbed object and destroys the helper.
+		/// </summary>
+		public void EndGrab()
+		{
+			if (helper != null)
+				Destroy(helper.gameObject);
+			helper = null;
+			GrabbedObject = null;
+		}
+	}
+}

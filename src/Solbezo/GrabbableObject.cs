@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Solbezo
+{
+	/// <summary>
+	/// An object the grab module can pick up with the gaze.
+	/// </summary>
+	public class GrabbableObject : MonoBehaviour
+	{
+	}
+}
