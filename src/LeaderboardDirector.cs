@@ -34,7 +34,7 @@ public class LeaderboardDirector : MonoBehaviour
         }
         else
         {
-            BrainCloudClient.Instance.SocialLeaderboardService.GetGlobalLeaderboardPage("perGameXP", BrainCloudSocialLeaderboard.SortOrder.HIGH_TO_LOW, 0, 50, false, GetLeaderboardSuccess, GetLeaderboardFailure);
+            BrainCloudClient.Instance.SocialLeaderboardService.GetGlobalLeaderboardPage("perGameXP", BrainCloudSocialLeaderboard.SortOrder.HIGH_TO_LOW, 0, 49, false, GetLeaderboardSuccess, GetLeaderboardFailure);
         }
     }
 

@@ -175,7 +175,7 @@ public class LocalPlayer : MonoBehaviour
         {
             networkPlayer.UpdateClientPreview(this);
             // Right after a teleport, interpolation is off so remote copies snap instead of
-            // sliding across the jump. Otherwise it lerps on the ground and extrapolates in the
+            // sliding across the jump. Otherwise remote copies walk on the ground and jump in the
             // air.
             if (justTeleported)
                 networkPlayer.SetAvatarInterpolationMode(RemoteBattlePlayer.AvatarInterpolationMode.None);

@@ -62,7 +62,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum LightShadows { None, Hard, Soft }
+	public enum LightShadows { None, Hard }
 
 	public class Light : Behaviour
 	{
