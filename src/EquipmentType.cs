@@ -1,3 +1,6 @@
+/// <summary>
+/// The kinds of equipment a player wears.
+/// </summary>
 public enum EquipmentType {
 	Crossbow,
 	Armor,

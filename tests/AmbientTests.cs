@@ -5,7 +5,7 @@ using Xunit;
 
 public class AmbientTests : Scene
 {
-	static AudioSource Src(Component c) { var s = c.gameObject.AddComponent<AudioSource>(); s.clip = AudioClip.Create("c", 44100, 1, 44100, false); return s; }
+	static AudioSource Src(Component c) { var s = c.gameObject.AddComponent<AudioSource>(); s.clip = Clip(); return s; }
 	static void Near(float e, float a, float tol = 0.01f) { Assert.InRange(a, e - tol, e + tol); }
 	static void Near(Vector3 e, Vector3 a) { Assert.True(Vector3.Distance(e, a) < 0.01f, a + " vs " + e); }
 	static void Same(Color e, Color a) { Assert.True(System.Math.Abs(e.r - a.r) + System.Math.Abs(e.g - a.g) + System.Math.Abs(e.b - a.b) + System.Math.Abs(e.a - a.a) < 0.01f, a + " vs " + e); }

@@ -12,11 +12,8 @@ public class BattleJoinShootTests : Scene
 {
 	LocalPlayer lp; LevelDirector ld; Gate gate; SpawnInventory inv; RemoteBattlePlayer me; UndeadSoldier zs; UndeadPitcher zp; UndeadBoss zb;
 
-	static GameObject G(string n, GameObject p = null) { var g = new GameObject(n); if (p) g.transform.SetParent(p.transform, false); return g; }
 	static T A<T>(GameObject g) where T : Component => g.AddComponent<T>();
-	static Text Tx(GameObject p) => A<Text>(G("t", p));
-	static AudioClip Clip() => AudioClip.Create("c", 44100, 1, 44100, false);
-	static Vector3 V(float x, float y, float z) => new Vector3(x, y, z);
+	static Text Tx(GameObject p) => A<Text>(Go("t", p));
 	static Vector2 V2(float x, float y) => new Vector2(x, y);
 	static T Spawn<T>(T u, Vector3 at) where T : Component => PhotonNetwork.InstantiateSceneObject(u.name, at, Quaternion.identity, 0, null).GetComponent<T>();
 	static Vector3 Dest(Component u) => u.GetComponent<NavMeshAgent>().destination;
@@ -26,7 +23,7 @@ public class BattleJoinShootTests : Scene
 
 	static T Z<T>(string n) where T : Undead
 	{
-		var z = Engine.Prefab(n); z.layer = 12; G("Anchor", z);
+		var z = Engine.Prefab(n); z.layer = 12; Go("Anchor", z);
 		A<PhotonView>(z); A<Animator>(z); A<NavMeshAgent>(z); A<BoxCollider>(z);
 		var u = A<T>(z); u.RandomHP = V2(137, 137); u.RandomScale = u.Speed = V2(1, 1); u.StopDistance = 2; u.MoveDistance = 4;
 		u.HitFire = u.KillFire = A<ParticleSystem>(Engine.Prefab("Fire"));
@@ -37,39 +34,39 @@ public class BattleJoinShootTests : Scene
 	void Level()
 	{
 		PlayerPrefs.SetString("achievements", "[{\"extraData\":{\"ATK\":\"5\",\"HP\":\"20\"}},{\"extraData\":null}]");
-		A<EventSystem>(G("ES"));
+		A<EventSystem>(Go("ES"));
 		zs = Z<UndeadSoldier>("UndeadSoldier"); zp = Z<UndeadPitcher>("UndeadPitcher"); zp.PitchAnchor = zp.transform.GetChild(0); zb = Z<UndeadBoss>("UndeadBoss");
 		inv = ScriptableObject.CreateInstance<SpawnInventory>();
 		inv.Entries = new[] { E(zs, 2), E(zp, 1), E(zb, 1) };
-		var gg = G("Gate"); gg.tag = "Player"; gg.transform.position = V(0, 0, -30); A<BoxCollider>(gg); A<PhotonView>(gg); A<AudioSource>(gg).clip = Clip();
-		gate = A<Gate>(gg); gate.HP.y = 100; gate.HPChart = A<Image>(G("c", gg)); gate.FXSplinter = Engine.Prefab("Splinter"); gate.DamagePitchVariation = .2f;
-		ld = A<LevelDirector>(G("LD")); ld.SpawnInv = inv; ld.MainGate = gate;
+		var gg = Go("Gate"); gg.tag = "Player"; gg.transform.position = V(0, 0, -30); A<BoxCollider>(gg); A<PhotonView>(gg); A<AudioSource>(gg).clip = Clip();
+		gate = A<Gate>(gg); gate.HP.y = 100; gate.HPChart = A<Image>(Go("c", gg)); gate.FXSplinter = Engine.Prefab("Splinter"); gate.DamagePitchVariation = .2f;
+		ld = A<LevelDirector>(Go("LD")); ld.SpawnInv = inv; ld.MainGate = gate;
 		var rp = Engine.Prefab("RemotePlayer"); rp.tag = "Player";
-		var body = G("Body", rp); var halo = G("Halo", rp);
+		var body = Go("Body", rp); var halo = Go("Halo", rp);
 		A<Animator>(body); A<TeleportTrailConfig>(body).Trail = A<ParticleSystem>(body);
 		A<PhotonView>(rp); A<BoxCollider>(rp);
 		var r = A<RemoteBattlePlayer>(rp);
-		r.ClientPreviewBody = body; r.ClientPreviewHead = G("H", rp); r.ClientPreviewHand = G("Hd", rp);
-		r.HeadBone = r.Forearm = r.armorPos = r.crossbowPos = r.HaloRoot = G("B", rp).transform;
+		r.ClientPreviewBody = body; r.ClientPreviewHead = Go("H", rp); r.ClientPreviewHand = Go("Hd", rp);
+		r.HeadBone = r.Forearm = r.armorPos = r.crossbowPos = r.HaloRoot = Go("B", rp).transform;
 		r.HaloCanvas = halo.transform; r.NameText = Tx(halo); r.XPText = Tx(halo); r.RankText = Tx(halo);
-		A<MeshRenderer>(r.FeatherObject = G("F", rp)); r.ArmorObjects = r.armorPrefabs = r.crossbowPrefabs = new GameObject[0];
+		A<MeshRenderer>(r.FeatherObject = Go("F", rp)); r.ArmorObjects = r.armorPrefabs = r.crossbowPrefabs = new GameObject[0];
 		r.DeathFX = Engine.Prefab("DeathFX"); r.Damage = V2(30, 40);
-		var p = G("Player"); A<Rigidbody>(p); A<Solbezo.PlayerMotion>(p); A<AudioSource>(p); A<PlayerBonusStats>(p).BonusText = Tx(p);
+		var p = Go("Player"); A<Rigidbody>(p); A<Solbezo.PlayerMotion>(p); A<AudioSource>(p); A<PlayerBonusStats>(p).BonusText = Tx(p);
 		lp = A<LocalPlayer>(p);
 		lp.BaseHP = 100; lp.StartingPosition = V(0, 0, -10); lp.StartingRadius = 5; lp.StarGame = true; lp.FadeInTime.x = 1;
-		lp.Head = G("Head", p).transform; lp.AimCamera = A<Camera>(G("Aim", p)); lp.PowerUpAttachment = lp.Head; lp.TeleportStreaks = A<ParticleSystem>(p);
-		var cur = G("Cursor"); var mc = lp.MainCursor = A<MagicCursor>(cur); mc.radialImage = A<Image>(cur); mc.magicParticles = A<ParticleSystem>(cur); mc.AppearAtDistance = 1;
-		lp.SPos = G("S").transform; lp.EPos = G("E").transform; lp.SPos.position = V(0, 1, 0); lp.EPos.position = V(0, 1, 10);
+		lp.Head = Go("Head", p).transform; lp.AimCamera = A<Camera>(Go("Aim", p)); lp.PowerUpAttachment = lp.Head; lp.TeleportStreaks = A<ParticleSystem>(p);
+		var cur = Go("Cursor"); var mc = lp.MainCursor = A<MagicCursor>(cur); mc.radialImage = A<Image>(cur); mc.magicParticles = A<ParticleSystem>(cur); mc.AppearAtDistance = 1;
+		lp.SPos = Go("S").transform; lp.EPos = Go("E").transform; lp.SPos.position = V(0, 1, 0); lp.EPos.position = V(0, 1, 10);
 		var bm = Engine.Prefab("Beam"); A<LineRenderer>(bm); A<SuicideBehavior>(bm).CountDown = 1; lp.AttackBeam = A<ShootingBeam>(bm);
 		var dc = Engine.Prefab("Card"); var dt = Tx(dc); lp.DamageDisplay = A<DamageCard>(dc); lp.DamageDisplay.DamageText = dt; lp.DamageDisplay.RefDistance = 1;
-		lp.FOVWarning = G("W"); A<MeshRenderer>(lp.TransitionBox = G("TB"));
-		A<Animator>((lp.XPText = Tx(p)).gameObject); lp.RankText = Tx(p); lp.NameText = Tx(p); lp.HPChart = A<Image>(G("hp", p));
-		var o = G("DO", p); A<Animator>(o); lp.DamageOverlay = A<Image>(o); o.SetActive(false);
-		o = G("Death", p); lp.DeathOverlay = A<Image>(o); var cd = A<DeathCountDown>(o); cd.Title = Tx(o); cd.Message = Tx(o); cd.Count = Tx(o); o.SetActive(false);
+		lp.FOVWarning = Go("W"); A<MeshRenderer>(lp.TransitionBox = Go("TB"));
+		A<Animator>((lp.XPText = Tx(p)).gameObject); lp.RankText = Tx(p); lp.NameText = Tx(p); lp.HPChart = A<Image>(Go("hp", p));
+		var o = Go("DO", p); A<Animator>(o); lp.DamageOverlay = A<Image>(o); o.SetActive(false);
+		o = Go("Death", p); lp.DeathOverlay = A<Image>(o); var cd = A<DeathCountDown>(o); cd.Title = Tx(o); cd.Message = Tx(o); cd.Count = Tx(o); o.SetActive(false);
 		foreach (var n in new[] { "Blood", "Revive" }) lp.FX.Add(new LocalPlayer.FXEntry { id = n, prefab = Engine.Prefab(n) });
-		var cb = G("Crossbow"); for (int i = 0; i < 3; i++) A<SkinnedMeshRenderer>(G("m", G("b", cb)));
+		var cb = Go("Crossbow"); for (int i = 0; i < 3; i++) A<SkinnedMeshRenderer>(Go("m", Go("b", cb)));
 		var x = A<Crossbow>(cb); x.CrossBowAudio = A<AudioSource>(cb); x.CrossBowPull = x.CrossBowFire = Clip();
-		A<PhotonNetworkManager>(G("Net"));
+		A<PhotonNetworkManager>(Go("Net"));
 		Run();
 		me = (RemoteBattlePlayer)PhotonNetwork.player.TagObject;
 	}
@@ -82,8 +79,8 @@ public class BattleJoinShootTests : Scene
 		PlayerPrefs.SetString("armorColor", "FF0000"); PlayerPrefs.SetString("featherColor", "00FF00"); PlayerPrefs.SetInt("experiencePointsNew", 9);
 		PhotonNetwork.player.SetXP(50);
 		var bob = PhotonNetwork.AddRemotePlayer("Bob");
-		var f = G("Room"); var c = A<ConnectUI>(G("UI")); c.roomName = A<InputField>(f); A<InputFieldConfig>(f); c.error = Tx(f);
-		var t = A<Toggle>(G("T"));
+		var f = Go("Room"); var c = A<ConnectUI>(Go("UI")); c.roomName = A<InputField>(f); A<InputFieldConfig>(f); c.error = Tx(f);
+		var t = A<Toggle>(Go("T"));
 		Run();
 		Assert.Equal("Random", c.roomName.text); Assert.Equal("Keep", c.lastRoomName);
 		c.OnToggleRandom(t);
@@ -142,13 +139,13 @@ public class BattleJoinShootTests : Scene
 	public void J04_Enemies()
 	{
 		Level(); zs.RandomHP = V2(100, 200); zs.RandomScale = V2(1, 2); zs.Speed = V2(2, 3);
-		var sp = G("Spawner"); var q0 = G("Q0", sp); var q1 = G("Q1", sp);
+		var sp = Go("Spawner"); var q0 = Go("Q0", sp); var q1 = Go("Q1", sp);
 		q0.transform.localScale = V(1, 1, 0); q0.transform.localRotation = q1.transform.localRotation = Quaternion.Euler(0, 0, -90);
 		q1.transform.localScale = V(4, 4, 1); q1.transform.localPosition = V(20, 0, 0);
 		A<MeshRenderer>(q0); A<MeshRenderer>(q1); A<SpawnerQuad>(q0);
 		var s = A<Spawner>(sp); s.Inventory = inv; s.EnabledEntries = new[] { true, false, false }; s.SpawnTimer = V(0, 100, .1f);
 		Run();
-		q0.SendMessage("OnTriggerEnter", A<BoxCollider>(G("Rock"))); Assert.Empty(All("UndeadSoldier(Clone)"));
+		q0.SendMessage("OnTriggerEnter", A<BoxCollider>(Go("Rock"))); Assert.Empty(All("UndeadSoldier(Clone)"));
 		q0.SendMessage("OnTriggerEnter", gate.GetComponent<Collider>());
 		var z = GameObject.Find("UndeadSoldier(Clone)");
 		Assert.True(z.transform.forward == q0.transform.up); Assert.True(z.transform.position.magnitude < .8f);
@@ -161,7 +158,7 @@ public class BattleJoinShootTests : Scene
 		w = new PhotonStream(true, null); ld.OnPhotonSerializeView(w, null); Assert.Empty(w.ToArray());
 		u.Die(); Assert.Equal(1, inv.Entries[0].CurrentCount);
 		ld.TimerOn = false; Run(1); Assert.Equal(1, inv.Entries[0].CurrentCount);
-		var us = A<UndeadSpawner>(G("US")); us.GermPrefab = zs.gameObject; us.SpawnTimer = V(0, 0, .05f); A<MeshRenderer>(G("q", us.gameObject));
+		var us = A<UndeadSpawner>(Go("US")); us.GermPrefab = zs.gameObject; us.SpawnTimer = V(0, 0, .05f); A<MeshRenderer>(Go("q", us.gameObject));
 		Run(1); Assert.True(All("UndeadSoldier(Clone)").Count > 10);
 		var jp = Engine.Prefab("Junk"); A<Rigidbody>(jp); A<JunkProjectile>(jp).PitchSpeed = V2(5, 6);
 		lp.transform.position = V(0, 2, 0); zp.AttackInterval = .5f;
@@ -175,7 +172,7 @@ public class BattleJoinShootTests : Scene
 	public void J05_EnemyHits()
 	{
 		Level(); var b = Avatar(PhotonNetwork.AddRemotePlayer("Bob")); lp.tag = "Player"; A<BoxCollider>(lp.gameObject); Run();
-		var e = A<EnemyAttack>(G("Claw")); e.Damage = V2(10, 10); e.transform.position = V(1, 1, 1);
+		var e = A<EnemyAttack>(Go("Claw")); e.Damage = V2(10, 10); e.transform.position = V(1, 1, 1);
 		void Hit(Component c) => e.SendMessage("OnTriggerEnter", c.GetComponent<Collider>());
 		Hit(lp); Run();
 		Assert.Equal(110, me.HP.x); Assert.Equal(110 / 120f, lp.HPChart.fillAmount, 3); Assert.NotNull(GameObject.Find("Blood(Clone)"));
@@ -185,7 +182,7 @@ public class BattleJoinShootTests : Scene
 		Assert.True(au.isPlaying); Assert.InRange(pitch, .8f, 1.2f); Assert.NotNull(GameObject.Find("Splinter(Clone)"));
 		Hit(gate); Assert.Equal(pitch, au.pitch); Run(.25f); Hit(gate); Assert.NotEqual(pitch, au.pitch);
 		Assert.Equal((70f, .8f), (gate.HP.x, gate.HPChart.fillAmount));
-		foreach (var k in "dh") { Engine.SetKey(k.ToString(), true); Run(); Engine.SetKey(k.ToString(), false); Run(); Assert.Equal(k == 'd' ? 77 : 110, me.HP.x); }
+		foreach (var k in "dh") { Key(k.ToString()); Assert.Equal(k == 'd' ? 77 : 110, me.HP.x); }
 	}
 
 	[Fact]
@@ -239,7 +236,7 @@ public class BattleJoinShootTests : Scene
 		Assert.True(s.Dying); Assert.Equal((14, 0), (bob.GetXP(), me.XP)); Assert.NotNull(GameObject.Find("Fire(Clone)"));
 		s.RpcTakeDamage(1, Vector3.one, 50); Assert.Equal((14, 0, -51f), (bob.GetXP(), me.XP, s.HP.x));
 		t.RpcTakeDamage(-1, Vector3.zero, 500); Assert.True(t.Dying); Assert.Equal(0, me.XP);
-		Engine.SetKey("k", true); Run(); Engine.SetKey("k", false); Run();
+		Key("k");
 		Assert.True(k.Dying); Assert.True(Bool(k, "Die")); Assert.Equal((14, 0), (bob.GetXP(), me.XP));
 	}
 }

@@ -10,12 +10,8 @@ public class BattleRigTests : Scene
 	LocalPlayer lp; RemoteBattlePlayer me; Crossbow bow; MagicCursor cur;
 	Equipment[] eq; EquipmentInfoBoard board; PapperDoll doll; Sprite[] sp;
 
-	static GameObject Go(string n, GameObject p = null, int layer = 0) { var g = new GameObject(n) { layer = layer }; if (p) g.transform.SetParent(p.transform, false); return g; }
 	static Transform T(GameObject p) { return Go("t", p).transform; }
-	static Vector3 V(float x, float y, float z) { return new Vector3(x, y, z); }
-	static AudioClip Clip(int n = 88200) { return AudioClip.Create("c", n, 1, 44100, false); }
 	static GameObject[] Pres(string n) { return new[] { 0, 1, 2 }.Select(i => { var g = Engine.Prefab(n + i); g.AddComponent<MeshRenderer>(); return g; }).ToArray(); }
-	static void Key(string k) { Engine.SetKey(k, true); Run(); Engine.SetKey(k, false); Run(); }
 	static T Fill<T>(T c) where T : Component
 	{
 		foreach (var f in typeof(T).GetFields())
@@ -39,14 +35,14 @@ public class BattleRigTests : Scene
 		lp.DeathOverlay.gameObject.SetActive(false); lp.DamageOverlay.gameObject.AddComponent<Animator>();
 		lp.Head = T(v); lp.Head.localPosition = V(0, 1.7f, 0); lp.AimCamera = Go("ARCamera", lp.Head.gameObject).AddComponent<Camera>();
 		lp.FOVHandAnchor = T(v); lp.PowerUpAttachment = T(v); lp.FOVWarning = Go("W"); lp.TransitionBox = Go("Box"); lp.TransitionBox.AddComponent<MeshRenderer>();
-		lp.SPos = T(null); lp.EPos = T(null); lp.TeleportStreaks = v.AddComponent<ParticleSystem>(); lp.TeleportSound = Clip();
+		lp.SPos = T(null); lp.EPos = T(null); lp.TeleportStreaks = v.AddComponent<ParticleSystem>(); lp.TeleportSound = Clip(2);
 		var b = Engine.Prefab("Beam"); b.AddComponent<LineRenderer>(); b.AddComponent<SuicideBehavior>(); lp.AttackBeam = b.AddComponent<ShootingBeam>();
 		var sm = lp.Head.gameObject.AddComponent<StareModule>(); sm.StareDuration = 1;
 		cur = Fill(Go("Cursor", v).AddComponent<MagicCursor>()); cur.magicParticles = cur.gameObject.AddComponent<ParticleSystem>(); cur.AppearAtDistance = 1.75f;
 		lp.MainCursor = cur; sm.Cursor = cur;
 		bow = Go("Bow", v).AddComponent<Crossbow>();
 		for (int i = 0; i < 3; i++) Go("Mesh", Go("M" + i, bow.gameObject)).AddComponent<SkinnedMeshRenderer>();
-		bow.CrossBowAudio = bow.gameObject.AddComponent<AudioSource>(); bow.CrossBowPull = Clip(11025); bow.CrossBowFire = Clip();
+		bow.CrossBowAudio = bow.gameObject.AddComponent<AudioSource>(); bow.CrossBowPull = Clip(0.25f); bow.CrossBowFire = Clip(2);
 
 		PhotonNetwork.JoinOrCreateRoom("R", null, null);
 		PhotonNetwork.Instantiate("RemotePlayer", Vector3.zero, Quaternion.identity, 0);

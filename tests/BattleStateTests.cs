@@ -12,13 +12,10 @@ public class BattleStateTests : Scene
 
 	LevelDirector dir; LocalPlayer lp; RemoteBattlePlayer me; Gate gate; SpawnInventory inv; DeathCountDown death; Collider pc;
 
-	static GameObject Go(string n, GameObject p = null) { var g = new GameObject(n); if (p != null) g.transform.SetParent(p.transform, false); return g; }
 	static GameObject Pre(string n) { var g = Engine.Prefab(n); g.AddComponent<MeshRenderer>(); g.AddComponent<Seen>(); return g; }
 	static Text Tx(string n = null, GameObject p = null) { return Go(n ?? "Text", p).AddComponent<Text>(); }
-	static void Key(string k) { Engine.SetKey(k, true); Run(); Engine.SetKey(k, false); Run(2 / 60f); }
 	static GameObject Net(GameObject g) { g.AddComponent<PhotonView>(); g.AddComponent<SphereCollider>(); return g; }
 	static Transform Tf(string n, GameObject p) { return Go(n, p).transform; }
-	static Vector3 V(float x, float y, float z) { return new Vector3(x, y, z); }
 
 	static T PU<T>(string n, string fx) where T : PowerUp
 	{
@@ -182,7 +179,7 @@ public class BattleStateTests : Scene
 		Assert.Equal(GameState.PLAYING, dir.CurrentState);
 		Assert.InRange(dir.TimeElapsed, 0.9f, 1.1f);
 
-		Key("n");
+		Key("n"); Run();
 		Assert.Equal(GameState.WIN, dir.CurrentState);
 		Assert.Equal(0f, dir.TimeElapsed);
 		Assert.True(u.Dying);

@@ -13,7 +13,6 @@ public class HubTests : Scene
 
 	// A new run of the app: ScoreSerializer reads prefs again.
 	static void NewSession() => typeof(ScoreSerializer).GetField("scoreData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-	static AudioClip Clip() => AudioClip.Create("c", 60, 1, 60, false);
 	static AudioSource Snd(string n, string tag = "Untagged") { var a = Make<AudioSource>(n); a.clip = Clip(); a.gameObject.tag = tag; return a; }
 	static GameObject Go(string n, Component p = null, float x = 0, float y = 0, float z = 0)
 	{

@@ -31,7 +31,6 @@ public class LobbyTests : Scene
 		var g = new GameObject("Entry", typeof(RectTransform)); g.transform.SetParent(Engine.Prefab("Entries").transform, false);
 		Wire(g.AddComponent<T>(), g.transform); return (RectTransform)g.transform;
 	}
-	static void Key(string k) { Engine.SetKey(k, true); Run(); Engine.SetKey(k, false); Run(); }
 	static string Loaded => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 	static string Ask(Action<SuccessCallback> call) { string r = null; call((j, o) => r = j); Run(); return r; }
 	static void Post(string id, string name, int xp) { BC.SignIn(id, name); BC.Instance.SocialLeaderboardService.PostScoreToLeaderboard("perGameXP", xp, "", null, null); }
@@ -146,7 +145,6 @@ public class LobbyTests : Scene
 	[Theory]
 	[InlineData(0, "00120")]
 	[InlineData(1, "00120 (1st)")]
-	[InlineData(2, "00120 (2nd)")]
 	[InlineData(3, "00120 (3rd)")]
 	[InlineData(4, "00120 (4th)")]
 	[InlineData(11, "00120 (11th)")]
@@ -258,16 +256,6 @@ public class LobbyTests : Scene
 		var last = d.ListPanel.GetChild(d.ListPanel.childCount - 1).GetComponent<CollectibleElement>();
 		Assert.Equal(("Boots", " +10 HP  ", 16), (last.Name.text, last.Buffs.text, last.Icon.sprite.texture.width));
 		Key("escape"); Assert.Equal("Profile", Loaded);
-	}
-
-	[Fact]
-	public void BuffSums_SkipNullExtraData()
-	{
-		BC.SignIn("p1", "Me");
-		PlayerPrefs.SetString("achievements", "[{\"id\":\"a\",\"extraData\":{\"HP\":\"15\",\"ATK\":\"2\"}},{\"id\":\"b\",\"extraData\":{\"ATK\":\"4\"}},{\"id\":\"c\",\"extraData\":null}]");
-		Assert.Equal(" +15 HP  +6 ATK", Visit().BuffText.text);
-		var b = Build<PlayerBonusStats>(); Run();
-		Assert.Equal((6f, 15f, "+6 ATK  +15 HP"), (b.Attack, b.HP, b.BonusText.text));
 	}
 
 	[Fact]

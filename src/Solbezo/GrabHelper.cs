@@ -5,7 +5,7 @@ namespace Solbezo
 	/// <summary>
 	/// The effect the grab module spawns for the length of a grab.
 	/// </summary>
-	public class GrabHelper : MonoBehaviour
+	public abstract class GrabHelper : MonoBehaviour
 	{
 		public virtual void Start()
 		{
@@ -15,9 +15,6 @@ namespace Solbezo
 		/// Called each frame of the grab with the grabbed object's position, the point it is carried
 		/// towards and the camera's position.
 		/// </summary>
-		public virtual void SetGrabPositions(Vector3 position, Vector3 targetPosition, Vector3 cameraPosition)
-		{
-			transform.position = position;
-		}
+		public abstract void SetGrabPositions(Vector3 position, Vector3 targetPosition, Vector3 cameraPosition);
 	}
 }

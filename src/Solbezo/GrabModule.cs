@@ -14,7 +14,7 @@ namespace Solbezo
 		public static GrabModule Grab { get; private set; }
 
 		public GrabHelper HelperPrefab;
-		public float CarrySpeed = 10f;
+		const float CarrySpeed = 10f;
 
 		public GameObject GrabbedObject { get; private set; }
 

@@ -8,20 +8,14 @@ namespace Solbezo
 	public class PlayerMotion : MonoBehaviour
 	{
 		/// <summary>
-		/// How far below the player's feet the ground still counts.
-		/// </summary>
-		public float GroundDistance = 0.2f;
-
-		/// <summary>
-		/// True while a short ray down from the player hits a collider. The ray starts 0.1 above the
-		/// feet, so ground level with them is hit.
+		/// True while a ray down from 0.1 above the feet hits a collider no more than 0.2 below them.
 		/// </summary>
 		public bool OnGround
 		{
 			get
 			{
 				RaycastHit hit;
-				return Physics.Raycast(new Ray(transform.position + Vector3.up * 0.1f, Vector3.down), out hit, 0.1f + GroundDistance);
+				return Physics.Raycast(new Ray(transform.position + Vector3.up * 0.1f, Vector3.down), out hit, 0.3f);
 			}
 		}
 	}

@@ -10,7 +10,7 @@ namespace Solbezo
 	{
 		public static event Action OnStep;
 
-		public float StrideLength = 0.7f;
+		const float StrideLength = 0.7f;
 
 		Vector3 lastPosition;
 		float walked;

@@ -33,7 +33,7 @@ namespace BrainCloud
 				Server.Players[playerId] = p = new Server.Player { Id = playerId };
 				Server.Award(p, int.MinValue);
 			}
-			if (name != null) p.Name = name;
+			p.Name = name;
 			Server.Current = p;
 		}
 		// Host side: signs the current player out; later calls fail.
@@ -167,7 +167,7 @@ namespace BrainCloud
 		// Engine.Reset forgets every player, level, achievement and leaderboard.
 		static Server() { Reset(); Engine.Resetting += Reset; }
 
-		internal static void Reset()
+		static void Reset()
 		{
 			Players = new Dictionary<string, Player>();
 			Current = null;

@@ -10,7 +10,6 @@ namespace MiniJSON
 		// Objects become Dictionary<string, object>, arrays List<object>, whole numbers long, other numbers double.
 		public static object Deserialize(string json)
 		{
-			if (json == null) return null;
 			using (var doc = JsonDocument.Parse(json)) return Read(doc.RootElement);
 		}
 

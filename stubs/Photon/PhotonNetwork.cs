@@ -108,7 +108,7 @@ public static class PhotonNetwork
 	public static void Destroy(PhotonView targetView) { Object.Destroy(targetView.gameObject); }
 
 	// Goes to the other clients only; PUN does not deliver it to the sender.
-	public static bool RaiseEvent(byte eventCode, object eventContent, bool sendReliable, RaiseEventOptions options) { return true; }
+	public static void RaiseEvent(byte eventCode, object eventContent, bool sendReliable, RaiseEventOptions options) { }
 
 	internal static int NewViewId() { return ++lastViewId; }
 

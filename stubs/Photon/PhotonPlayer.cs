@@ -19,13 +19,12 @@ public class PhotonPlayer
 	public readonly int ID;
 	public string name;
 	public object TagObject;
-	public ExitGames.Client.Photon.Hashtable customProperties { get; private set; }
+	public ExitGames.Client.Photon.Hashtable customProperties { get; } = new ExitGames.Client.Photon.Hashtable();
 
 	internal PhotonPlayer(int id, string name)
 	{
 		ID = id;
 		this.name = name;
-		customProperties = new ExitGames.Client.Photon.Hashtable();
 	}
 
 	// Merges (a null value removes the key), then tells every script.

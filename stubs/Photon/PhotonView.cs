@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public class PhotonView : UnityEngine.MonoBehaviour
+public class PhotonView : MonoBehaviour
 {
 	public int viewID { get; internal set; }
 	[field: System.NonSerialized] public PhotonPlayer owner { get; internal set; }
@@ -32,7 +32,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
 	// PhotonTargets.All: runs the [PunRPC] method at once on every script of this object, with a trailing PhotonMessageInfo if declared.
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
-		foreach (UnityEngine.MonoBehaviour script in gameObject.components.OfType<UnityEngine.MonoBehaviour>().ToArray())
+		foreach (MonoBehaviour script in gameObject.components.OfType<MonoBehaviour>().ToArray())
 		{
 			for (System.Type t = script.GetType(); t != null; t = t.BaseType)
 			{
@@ -80,7 +80,6 @@ public class PhotonStream
 		data = incomingData == null ? new List<object>() : new List<object>(incomingData);
 	}
 
-	public bool isWriting { get { return write; } }
 	public bool isReading { get { return !write; } }
 
 	// Host side: the values written so far.

@@ -3,14 +3,11 @@ using System;
 
 namespace UnityEngine
 {
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 	public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 	public class HideInInspector : Attribute { }
-	public class SerializeField : Attribute { }
 	public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
 	// GameObject.AddComponent adds the required component first when it is missing.
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public class RequireComponent : Attribute
 	{
 		internal readonly Type type;

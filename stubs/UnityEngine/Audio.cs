@@ -17,7 +17,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float pitch = 1f;
-		public float volume = 1f;
 		public bool mute;
 		public bool loop;
 		float left; // seconds of sound still playing, one-shots included

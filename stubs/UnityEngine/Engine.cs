@@ -123,7 +123,7 @@ namespace UnityEngine
 		{
 			bool act = !b.doomed && InScene(b.go) && b.go.activeInHierarchy;
 			if (act && !b.awoken) { b.awoken = true; Call(b, "Awake"); }
-			bool live = act && b.enabled && !b.doomed && b.go.activeInHierarchy;
+			bool live = act && b.enabled;
 			if (live != b.live) { b.live = live; Call(b, live ? "OnEnable" : "OnDisable"); }
 			if (!act) StopCoroutines(b);
 		}
@@ -228,15 +228,12 @@ namespace UnityEngine
 		internal static Object Clone(Object original, Vector3? position, Quaternion rotation)
 		{
 			GameObject src = original as GameObject ?? (original as Component)?.go;
-			if (src == null) { Object o = original.Copy(); o.destroyed = false; return o; }
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject root = CloneTree(src, null, map);
-			root.prefab = true;
 			foreach (KeyValuePair<object, object> kv in map) if (kv.Key is Component) CopyFields(kv.Key, kv.Value, map);
 			root.name = src.name + "(Clone)";
 			root.transform.position = position ?? src.transform.position;
 			root.transform.rotation = position.HasValue ? rotation : src.transform.rotation;
-			root.prefab = false;
 			Sync(root);
 			return (Object)map[original];
 		}
@@ -257,7 +254,7 @@ namespace UnityEngine
 			foreach (Transform t in src.transform.children) CloneTree(t.go, g.transform, map);
 			return g;
 		}
-		// Scripts: Unity's serialised fields (public or [SerializeField]); engine classes: every field.
+		// Scripts: Unity's serialised fields (public); engine classes: every field.
 		static void CopyFields(object from, object to, Dictionary<object, object> map)
 		{
 			for (Type t = from.GetType(); t != null && t != typeof(Object); t = t.BaseType)
@@ -266,7 +263,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-					if (!engine && !f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
+					if (!engine && !f.IsPublic) continue;
 					if (CopyValue(f.GetValue(from), map, engine, out object v)) f.SetValue(to, v);
 				}
 			}

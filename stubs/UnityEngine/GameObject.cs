@@ -10,7 +10,7 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool active = true, prefab;
 
-		public GameObject(string name = "New Game Object", params Type[] components)
+		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
 			Transform t = components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();

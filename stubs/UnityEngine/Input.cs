@@ -17,7 +17,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(string name) { return down.Contains(name); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(Name(key)); }
 		public static bool GetKeyUp(string name) { return up.Contains(name); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(Name(key)); }
 		public static bool GetMouseButton(int button) { return held.Contains("mouse " + button); }
 		public static bool GetMouseButtonDown(int button) { return down.Contains("mouse " + button); }
 		public static bool GetMouseButtonUp(int button) { return up.Contains("mouse " + button); }

@@ -5,10 +5,7 @@ namespace UnityEngine
 {
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI;
-		public const float Rad2Deg = 180f / PI;
-		public const float Deg2Rad = PI / 180f;
-		public static readonly float Epsilon = float.Epsilon;
+		public const float Rad2Deg = 180f / (float)Math.PI;
 		// Unity rounds halves to even: Round(2.5) is 2.
 		public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
 		public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);

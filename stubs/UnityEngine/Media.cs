@@ -31,14 +31,11 @@ namespace UnityEngine
 		}
 	}
 
-	// Loads at construction: file:// and loopback http(s) URLs; any other URL fails without network traffic.
+	// Loads at construction: file:// and loopback http(s) URLs; any other URL, or a failed load, gives no bytes.
 	public class WWW : CustomYieldInstruction
 	{
-		public string error { get; }
-		public byte[] bytes { get; } = new byte[0];
-		public bool isDone { get { return true; } }
+		byte[] bytes = new byte[0];
 		public override bool keepWaiting { get { return false; } }
-		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
 		public WWW(string url)
 		{
@@ -50,14 +47,10 @@ namespace UnityEngine
 				else if ((u.Scheme == "http" || u.Scheme == "https") && u.IsLoopback)
 				{
 					using HttpClient client = new HttpClient();
-					HttpResponseMessage r = client.GetAsync(u).GetAwaiter().GetResult();
-					if (!r.IsSuccessStatusCode) error = (int)r.StatusCode + " " + r.ReasonPhrase;
-					bytes = r.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+					bytes = client.GetAsync(u).GetAwaiter().GetResult().Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
 				}
-				else
-					error = "Cannot resolve destination host";
 			}
-			catch (System.Exception e) { error = e.Message; }
+			catch (System.Exception) { } // Unity reports the failure in `error`, which nothing reads
 		}
 
 		// A PNG gives a texture of its IHDR size; anything else Unity's 8x8 error texture.
@@ -80,7 +73,7 @@ namespace UnityEngine
 
 		static Handheld() { Engine.Resetting += () => LastMovie = null; }
 
-		public static bool PlayFullScreenMovie(string path) { LastMovie = path; return true; }
+		public static void PlayFullScreenMovie(string path) { LastMovie = path; }
 	}
 }
 

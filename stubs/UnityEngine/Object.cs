@@ -23,7 +23,6 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Object x ? this == x : o == null && !Alive(this); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-		internal Object Copy() { return (Object)MemberwiseClone(); }
 
 		public static void Destroy(Object obj, float t = 0f) { Engine.Destroy(obj, t); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, Quaternion.identity); }

@@ -14,7 +14,6 @@ namespace UnityEngine
 		Particle[] particles = new Particle[0];
 
 		public bool isPlaying { get { return playing; } }
-		public int particleCount { get { return particles.Length; } }
 
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }

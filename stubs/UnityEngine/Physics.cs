@@ -14,15 +14,14 @@ namespace UnityEngine
 		internal virtual bool LocalBox(out Vector3 min, out Vector3 max) { min = max = Vector3.zero; return false; }
 
 		// Distance t along the unit direction d where a ray from o enters the collider (not from inside).
-		internal virtual bool Hit(Vector3 o, Vector3 d, out float t, out Vector3 normal)
+		internal virtual bool Hit(Vector3 o, Vector3 d, out float t)
 		{
-			t = 0f; normal = Vector3.zero;
+			t = 0f;
 			Vector3 lo, hi;
 			if (!LocalBox(out lo, out hi)) return false;
 			Transform tr = transform;
 			Vector3 lo0 = tr.InverseTransformPoint(o), ld = tr.InverseTransformPoint(o + d) - lo0;
 			float tin = float.NegativeInfinity, tout = float.PositiveInfinity;
-			int axis = 0;
 			for (int i = 0; i < 3; i++)
 			{
 				if (System.Math.Abs(ld[i]) < 1e-9f)
@@ -32,15 +31,11 @@ namespace UnityEngine
 				}
 				float a = (lo[i] - lo0[i]) / ld[i], b = (hi[i] - lo0[i]) / ld[i];
 				if (a > b) { float s = a; a = b; b = s; }
-				if (a > tin) { tin = a; axis = i; }
+				if (a > tin) tin = a;
 				if (b < tout) tout = b;
 			}
-			if (tin > tout || tin < 0f) return false;
-			Vector3 n = Vector3.zero;
-			n[axis] = ld[axis] > 0f ? -1f : 1f;
 			t = tin;
-			normal = tr.TransformDirection(n);
-			return true;
+			return tin <= tout && tin >= 0f;
 		}
 
 		internal virtual bool Touches(Vector3 c, float r)
@@ -96,12 +91,11 @@ namespace UnityEngine
 			}
 		}
 
-		internal override bool Hit(Vector3 o, Vector3 d, out float t, out Vector3 normal)
+		internal override bool Hit(Vector3 o, Vector3 d, out float t)
 		{
 			Vector3 m = o - WorldCenter;
 			float b = Vector3.Dot(m, d), c = Vector3.Dot(m, m) - WorldRadius * WorldRadius, disc = b * b - c;
 			t = -b - (float)System.Math.Sqrt(System.Math.Max(0f, disc));
-			normal = (o + d * t - WorldCenter).normalized;
 			return c > 0f && b < 0f && disc >= 0f; // outside, heading towards it, and crossing it
 		}
 
@@ -111,7 +105,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public Vector3 normal;
 		public float distance;
 		public Collider collider;
 
@@ -129,8 +122,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		const int DefaultRaycastLayers = ~(1 << 2); // all but "Ignore Raycast"
-
 		// Enabled colliders of active scene objects.
 		static IEnumerable<Collider> Colliders()
 		{
@@ -140,31 +131,29 @@ namespace UnityEngine
 						if (c.enabled) yield return c;
 		}
 
-		static List<RaycastHit> Cast(Ray ray, float maxDistance, int layerMask)
+		static List<RaycastHit> Cast(Ray ray, float maxDistance)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
-			Vector3 d = ray.direction.normalized;
 			foreach (Collider c in Colliders())
 			{
 				float t;
-				Vector3 n;
-				if ((layerMask >> c.gameObject.layer & 1) != 0 && c.Hit(ray.origin, d, out t, out n) && t <= maxDistance)
-					hits.Add(new RaycastHit { point = ray.origin + d * t, normal = n, distance = t, collider = c });
+				if (c.Hit(ray.origin, ray.direction, out t) && t <= maxDistance)
+					hits.Add(new RaycastHit { point = ray.GetPoint(t), distance = t, collider = c });
 			}
 			return hits;
 		}
 
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
 		{
 			hitInfo = default(RaycastHit);
 			bool found = false;
-			foreach (RaycastHit h in Cast(ray, maxDistance, layerMask))
+			foreach (RaycastHit h in Cast(ray, maxDistance))
 				if (!found || h.distance < hitInfo.distance) { hitInfo = h; found = true; }
 			return found;
 		}
 
 		// Unordered, as Unity's.
-		public static RaycastHit[] RaycastAll(Ray ray) { return Cast(ray, float.PositiveInfinity, DefaultRaycastLayers).ToArray(); }
+		public static RaycastHit[] RaycastAll(Ray ray) { return Cast(ray, float.PositiveInfinity).ToArray(); }
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius)
 		{
@@ -187,7 +176,7 @@ namespace UnityEngine
 		public Vector3 point;
 	}
 
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { Impulse = 1, VelocityChange = 2 }
 
 	public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
 
@@ -199,20 +188,14 @@ namespace UnityEngine
 		public float mass = 1f;
 		public RigidbodyConstraints constraints;
 
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity += Change(force, mode); }
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += Change(torque, mode); }
+		public void AddForce(Vector3 force, ForceMode mode) { velocity += Change(force, mode); }
+		public void AddTorque(Vector3 torque, ForceMode mode) { angularVelocity += Change(torque, mode); }
 
 		// Forces leave kinematic bodies alone; torque uses the mass as its inertia.
 		Vector3 Change(Vector3 f, ForceMode mode)
 		{
 			if (isKinematic) return Vector3.zero;
-			switch (mode)
-			{
-				case ForceMode.Force: return f * (Time.deltaTime / mass);
-				case ForceMode.Impulse: return f * (1f / mass);
-				case ForceMode.Acceleration: return f * Time.deltaTime;
-				default: return f;
-			}
+			return mode == ForceMode.Impulse ? f * (1f / mass) : f;
 		}
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: renderers, materials, meshes, lights and LOD groups.
-
 namespace UnityEngine
 {
 	public class Material : Object
@@ -99,25 +98,15 @@ namespace UnityEngine
 		public Mesh mesh;
 	}
 
+	// Nothing is drawn here, so levels of detail change nothing.
 	public struct LOD
 	{
-		public float screenRelativeTransitionHeight;
-		public Renderer[] renderers;
-
-		public LOD(float screenRelativeTransitionHeight, Renderer[] renderers)
-		{
-			this.screenRelativeTransitionHeight = screenRelativeTransitionHeight;
-			this.renderers = renderers;
-		}
+		public LOD(float screenRelativeTransitionHeight, Renderer[] renderers) { }
 	}
 
 	public class LODGroup : Component
 	{
-		LOD[] lods = new LOD[0];
-		public int ForcedLOD = -1; // host side: what ForceLOD set (-1: none)
-
-		public void ForceLOD(int index) { ForcedLOD = index; }
-		public void SetLODs(LOD[] lods) { this.lods = (LOD[])lods.Clone(); }
-		public LOD[] GetLODs() { return (LOD[])lods.Clone(); }
+		public void ForceLOD(int index) { }
+		public void SetLODs(LOD[] lods) { }
 	}
 }

@@ -41,7 +41,6 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
 		public Transform parent { get { return p; } set { SetParent(value); } }
-		public Transform root { get { return p != null ? p.root : this; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		// A direct child by name.
