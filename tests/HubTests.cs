@@ -270,8 +270,8 @@ public class HubTests : Scene
 		cube.SendMessage("OnTriggerEnter", Make<BoxCollider>("SlotColor3"));
 		Assert.True(Near(GameObject.Find("Sparks(Clone)").transform.position, cube.transform.position));
 		Assert.True(drop.isPlaying && head.GrabbedObject == null);
-		Run();
-		Assert.True(cube == null && la.mute);
+		Run(0.1f);
+		Assert.True(cube == null && la.mute && GameObject.Find("Grab(Clone)") == null);
 	}
 
 	[Fact]

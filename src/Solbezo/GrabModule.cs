@@ -4,7 +4,7 @@ namespace Solbezo
 {
 	/// <summary>
 	/// While the touch is held, grabs the GrabbableObject under the gaze and carries it along the
-	/// gaze at the distance it was grabbed; releasing the touch lets go.
+	/// gaze at the distance it was grabbed; releasing the touch, or the object being destroyed, lets go.
 	/// </summary>
 	public class GrabModule : MonoBehaviour
 	{
@@ -44,7 +44,10 @@ namespace Solbezo
 				}
 			}
 			if (GrabbedObject == null)
+			{
+				EndGrab();
 				return;
+			}
 
 			Vector3 target = ray.GetPoint(grabDistance);
 			Transform grabbed = GrabbedObject.transform;
