@@ -30,24 +30,21 @@ namespace Solbezo
 		{
 			Ray ray = new Ray(transform.position, transform.forward);
 			RaycastHit hit;
-			if (!InputManager.ControllerState.IsTouching)
+			bool touching = InputManager.ControllerState.IsTouching;
+			if (!touching || GrabbedObject == null)
 				EndGrab();
-			else if (GrabbedObject == null && Physics.Raycast(ray, out hit))
+			if (touching && GrabbedObject == null && Physics.Raycast(ray, out hit))
 			{
 				GrabbableObject grabbable = hit.collider.GetComponentInParent<GrabbableObject>();
 				if (grabbable != null)
 				{
-					EndGrab();
 					GrabbedObject = grabbable.gameObject;
 					grabDistance = hit.distance;
 					helper = Instantiate(HelperPrefab) as GrabHelper;
 				}
 			}
 			if (GrabbedObject == null)
-			{
-				EndGrab();
 				return;
-			}
 
 			Vector3 target = ray.GetPoint(grabDistance);
 			Transform grabbed = GrabbedObject.transform;
