@@ -130,6 +130,12 @@ static class Program
 		var quad = Obj("Quad", sp.transform, 0, 0, 18);
 		quad.transform.localRotation = Quaternion.Euler(-90, 0, 0); quad.transform.localScale = new Vector3(12, 4, 1); quad.AddComponent<MeshRenderer>();
 		var spawner = sp.AddComponent<Spawner>(); spawner.Inventory = inv; spawner.EnabledEntries = new[] { true }; spawner.SpawnTimer = new Vector3(0, 1, 1.2f);
+		var instructions = Add<InstructionBehavior>("Instructions");
+
+		// The level shows its instructions; the player taps okay, which starts the timer.
+		Engine.Step(dt);
+		instructions.OnOkay();
+		say.WriteLine("instructions dismissed; the timer runs");
 
 		// The round: the player turns the hand to the nearest undead and holds a touch while one stands.
 		Func<string> gateHP = () => gate.HP.x.ToString("0") + "/" + gate.HP.y.ToString("0");

@@ -47,7 +47,11 @@ public class BoneModify : MonoBehaviour
 					// Because the check runs before the increment, up to maxModifier + 1 bones are
 					// considered.
 					if (modifierCount > maxModifier)
-						break;
+					{
+						// Bones past the limit are left unscaled.
+						modifier.probability = 0;
+						continue;
+					}
 
 					if (modifier.probability > 0 && modifier.probability > Random.Range(0f, 1f))
 					{

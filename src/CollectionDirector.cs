@@ -104,7 +104,10 @@ public class CollectionDirector : MonoBehaviour
 	{
 		WWW www = new WWW(url);
 		yield return www;
-		Sprite sprite = Sprite.Create(www.texture, new Rect(0f, 0f, www.texture.width, www.texture.height), new Vector2(.5f,.5f), 100f); 
+		// Each read of www.texture makes a new texture, so it is read once.
+		Texture2D texture = www.texture;
+		www.Dispose();
+		Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(.5f,.5f), 100f); 
 		icon.sprite = sprite;
     }
 }

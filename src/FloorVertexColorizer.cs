@@ -43,14 +43,14 @@ public class FloorVertexColorizer : MonoBehaviour
 	private bool IsTileOccupied(int x, int z)
 	{
 		bool isOccupied = Maze.IsTileOccupied( (int)(x/Maze.TileSize), (int)(z/Maze.TileSize));
-		// Vertices on a border, every 4 units, also check the cell before, so a shared edge is
-		// dark if either side is occupied. At -1, -1 % 4 is -1 in C#, so the recursion stops after
-		// one step.
-		if (x % 4 == 0)
+		// Vertices on a border, every TileSize units, also check the cell before, so a shared edge
+		// is dark if either side is occupied. At -1, -1 % TileSize is negative in C#, so the
+		// recursion stops after one step.
+		if (x % Maze.TileSize == 0)
 		{
 			isOccupied |= IsTileOccupied(x-1, z);
 		}
-		if (z % 4 == 0)
+		if (z % Maze.TileSize == 0)
 		{
 			isOccupied |= IsTileOccupied(x, z-1);
 		}

@@ -44,8 +44,8 @@ public class GameObjectInterpolator : MonoBehaviour
     {
         time += Time.deltaTime;
 
-        // After Duration this branch runs on every later frame, so OnFinished fires each frame
-        // unless DestroyOnFinish removes the component.
+        // After Duration this branch runs once: the component then disables itself, so OnFinished
+        // fires once.
         if (time > Duration)
         {
             // just finish:
@@ -65,6 +65,7 @@ public class GameObjectInterpolator : MonoBehaviour
             {
                 OnFinished(gameObject);
             }
+            enabled = false;
         }
         else
         {
@@ -82,8 +83,10 @@ public class GameObjectInterpolator : MonoBehaviour
             if (ResetEveryTick)
             {
                 // Re-capturing the start each frame makes every step move a fraction of the
-                // remaining distance, so the target is approached rather than reached on schedule.
+                // remaining distance; the elapsed time is kept, so the tween still ends on schedule.
+                float elapsed = time;
                 Reset();
+                time = elapsed;
             }
         }
 

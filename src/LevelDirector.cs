@@ -58,6 +58,8 @@ public class LevelDirector : MonoBehaviour {
     void Start()
     {
         Reset();
+        // The timer waits for the instructions to be dismissed (InstructionBehavior.OnOkay).
+        this.TimerOn = false;
         SpawnInv.Reset();
     }
 
@@ -84,11 +86,11 @@ public class LevelDirector : MonoBehaviour {
 
     /// <summary>
     /// The counts are written only when the inventory is dirty, and the flag is cleared before they
-    /// are sent.
+    /// are sent; a reading client always takes them.
     /// </summary>
     public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
     {
-        if (this.SpawnInv.Dirty)
+        if (stream.isReading || this.SpawnInv.Dirty)
         {
             this.SpawnInv.Dirty = false;
             // Entries are serialised by index, so every client needs the same order and length.

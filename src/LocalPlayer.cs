@@ -126,8 +126,8 @@ public class LocalPlayer : MonoBehaviour
         Instance = this;
         PhotonNetwork.OnEventCall += this.OnEvent;
 
-        // The key is reset each launch and written back with the current XP on OnPause and
-        // OnDestroy.
+        // The key is reset each launch and written back with the current XP on OnApplicationPause
+        // and OnDestroy.
         PlayerPrefs.SetInt("experiencePointsNew", 0);
 
         //横屏
@@ -253,7 +253,7 @@ public class LocalPlayer : MonoBehaviour
         }
     }
 
-    void OnPause()
+    void OnApplicationPause(bool paused)
     {
         print("Storing new XP");
         PlayerPrefs.SetInt("experiencePointsNew", XP);
@@ -263,10 +263,12 @@ public class LocalPlayer : MonoBehaviour
     {
         print("Storing new XP");
         PlayerPrefs.SetInt("experiencePointsNew", XP);
+        PhotonNetwork.OnEventCall -= this.OnEvent;
     }
 
     void OnEnable()
     {
+        Instance = this;
         isFadeIn = true;
     }
 
@@ -591,6 +593,8 @@ public class LocalPlayer : MonoBehaviour
 
     void Teleport2(Vector3 position, float speed)
     {
+        // A FinishTeleporting still pending from an earlier teleport would end this one mid-flight.
+        StopAllCoroutines();
         teleportSpeed = speed;
         justTeleported = true;
         teleportTarget = position;

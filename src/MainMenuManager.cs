@@ -70,7 +70,9 @@ public class MainMenuManager : MonoBehaviour {
 
 		history.Push(currentMenu);
 
-		// Both lookups return early when their slot is already set, so they only fill empty ones.
+		// Both lookups only fill empty slots, so the old menu's are cleared first.
+		previousMenu = MENU.NONE;
+		nextMenu = MENU.NONE;
 		GetPreviousMenu();
 		GetNextMenu();
 	}
@@ -112,12 +114,13 @@ public class MainMenuManager : MonoBehaviour {
 	public void ToPreviousMenu()
 	{
 		//si el menu actual es el menu 0 no hacer nada
-		if(currentMenu == (MENU) 0 || currentMenu == MENU.PLAYER_STATS)
+		// Nor when history holds no menu to return to, since SetBackMenu would refuse.
+		if(currentMenu == (MENU) 0 || currentMenu == MENU.PLAYER_STATS || history.Count < 2)
 			return;
-		// Here child 1 holds the menu left and child 0 the one returned to; previousMenu is read
-		// before SetBackMenu changes it.
+		// Here child 1 holds the menu left and child 0 the one returned to, the history entry
+		// beneath the current one that SetBackMenu makes current.
 		SetAnimationPosition((int)currentMenu, 		 backAnimation.transform.GetChild(1));
-		SetAnimationPosition((int)previousMenu,  backAnimation.transform.GetChild(0));
+		SetAnimationPosition((int)history.ToArray()[1],  backAnimation.transform.GetChild(0));
 
 		backAnimation.OpenCloseObjectAnimation();
 		SetBackMenu();

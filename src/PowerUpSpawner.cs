@@ -62,8 +62,8 @@ public class PowerUpSpawner : MonoBehaviour {
 	public void SpawnOne() {
 
 		// CurrentCount is only increased here, so once MaxCount is reached this spawner spawns
-		// nothing more.
-		if (CurrentCount >= MaxCount) return;
+		// nothing more. Only the master client can instantiate scene objects.
+		if (CurrentCount >= MaxCount || !PhotonNetwork.isMasterClient) return;
 
 		// find which area was gonna choosen
 		float ta = 0;
@@ -114,7 +114,7 @@ public class PowerUpSpawner : MonoBehaviour {
 	}
 
 	public void SpawnAll() {
-		while (CurrentCount < MaxCount) {
+		while (CurrentCount < MaxCount && PhotonNetwork.isMasterClient) {
 			SpawnOne();
 		}
 	}

@@ -39,6 +39,8 @@ public class SceneDoor : MonoBehaviour, IStareHandler
 	public void OpenDoor()
 	{
 		closed = false;
+		// A pending TurnOffInterior from a close less than a second ago must not hide it.
+		StopAllCoroutines();
 		Door.GetComponent<Animator>().Play("DoorOpen");
 
 		DoorAudio.Play ();

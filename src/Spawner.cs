@@ -57,7 +57,8 @@ public class Spawner : MonoBehaviour
 
 	public void SpawnOne(Transform quad)
 	{
-		if (!LevelDirector.Instance.TimerOn)
+		// Only the master client can instantiate scene objects.
+		if (!LevelDirector.Instance.TimerOn || !PhotonNetwork.isMasterClient)
 			return;
 
 		int totalRemaining = 0;

@@ -32,9 +32,14 @@ public class UI_Animation : MonoBehaviour {
 
 	public void WaitAndEnable(float time)
 	{
-		// StartCoroutine needs this object active, and deactivating it during a wait stops the
-		// coroutine.
-		StartCoroutine(WaitToEnable(time));
+		// A coroutine cannot start on an inactive object, so the wait is an Invoke, which runs
+		// there.
+		Invoke("Enable", time);
+	}
+
+	void Enable()
+	{
+		gameObject.SetActive(true);
 	}
 	
 	IEnumerator WaitToEnable(float time)

@@ -106,7 +106,7 @@ public class Undead: R_Character
 		else
 		{
 			// Only the owner picks targets. Other clients rebuild attackTarget from the synced ID
-			// whenever the cached player does not match it.
+			// whenever the cached player does not match it, and drop it when the ID says none.
 			if(PhotonView.Get (this).isMine)
 				AquireTarget();
 			else if(this.attackPlayerID != -1 && this.attackPlayerID != -2 && (attackTarget == null || attackTarget.playerID != attackPlayerID))
@@ -116,6 +116,8 @@ public class Undead: R_Character
 				if(player != null)
 					this.attackTarget = player.TagObject as RemoteBattlePlayer;
 			}
+			else if(this.attackPlayerID == -1)
+				this.attackTarget = null;
 			
 			// set target
 			if(this.attackPlayerID == -2)
@@ -130,9 +132,11 @@ public class Undead: R_Character
 			}
 		}
 
-		// With no target the undead stops in place and skips the navigation update.
+		// With no target the undead stops in place and skips the navigation update; a zero
+		// targetPos tells subclasses there is none.
 		if (hasTarget == false) {
 			GetComponent<Animator>().SetBool("Stop", true);
+			this.targetPos = Vector3.zero;
 			return;
 		}
 
@@ -298,8 +302,11 @@ public class Undead: R_Character
 			// has been killed
 			if (source >= 0 && PhotonView.Get(this).isMine) {
 				PhotonPlayer player = PhotonPlayer.Find(source);
-				print("Killed by: " + player.name);
-				player.AddXP(this.XP);
+				// A killer who has left the room gains nothing.
+				if (player != null) {
+					print("Killed by: " + player.name);
+					player.AddXP(this.XP);
+				}
 			}
 			Die(contact);
 		}

@@ -192,7 +192,15 @@ public class AmbientTests : Scene
 		var gi = Make<GameObjectInterpolator>(); gi.TargetPosition = new Vector3(4, 0, 0); gi.Duration = 1; gi.Easing = mode;
 		int done = 0; gi.OnFinished = o => done++;
 		Run(0.25f); Near(x, gi.transform.localPosition.x);
-		gi.JumpToEnd(); Run(); Near(4, gi.transform.localPosition.x); Run(); Assert.Equal(2, done);
+		gi.JumpToEnd(); Run(); Near(4, gi.transform.localPosition.x); Run(); Assert.Equal(1, done);
+	}
+
+	[Fact]
+	public void InterpolatorResettingEveryTickStillFinishes()
+	{
+		var gi = Make<GameObjectInterpolator>(); gi.TargetPosition = new Vector3(4, 0, 0); gi.Duration = 1; gi.ResetEveryTick = true;
+		int done = 0; gi.OnFinished = o => done++;
+		Run(1.1f); Assert.Equal(1, done); Near(4, gi.transform.localPosition.x);
 	}
 
 	[Fact]

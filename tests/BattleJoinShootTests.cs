@@ -69,6 +69,7 @@ public class BattleJoinShootTests : Scene
 		A<PhotonNetworkManager>(Go("Net"));
 		Run();
 		me = (RemoteBattlePlayer)PhotonNetwork.player.TagObject;
+		A<InstructionBehavior>(Go("Instructions")).OnOkay();
 	}
 
 	[Fact]
@@ -156,6 +157,7 @@ public class BattleJoinShootTests : Scene
 		Assert.InRange(u.transform.localScale.x, 1, 2); Assert.InRange(u.GetComponent<Animator>().speed, 2, 3);
 		var w = new PhotonStream(true, null); ld.OnPhotonSerializeView(w, null); Assert.Equal(new object[] { 2, 0, 0 }, w.ToArray());
 		w = new PhotonStream(true, null); ld.OnPhotonSerializeView(w, null); Assert.Empty(w.ToArray());
+		ld.OnPhotonSerializeView(new PhotonStream(false, new object[] { 2, 1, 0 }), null); Assert.Equal(1, inv.Entries[1].CurrentCount);
 		u.Die(); Assert.Equal(1, inv.Entries[0].CurrentCount);
 		ld.TimerOn = false; Run(1); Assert.Equal(1, inv.Entries[0].CurrentCount);
 		var us = A<UndeadSpawner>(Go("US")); us.GermPrefab = zs.gameObject; us.SpawnTimer = V(0, 0, .05f); A<MeshRenderer>(Go("q", us.gameObject));
@@ -166,6 +168,7 @@ public class BattleJoinShootTests : Scene
 		p.Pitch(); Run();
 		var v = GameObject.Find("Junk(Clone)").GetComponent<Rigidbody>().velocity;
 		Assert.InRange(v.magnitude, 5, 6); Assert.True(v.z < 0);
+		int junk = All("Junk(Clone)").Count; me.SendSetHidden(true); Run(); p.Pitch(); Run(); Assert.Equal(junk, All("Junk(Clone)").Count);
 	}
 
 	[Fact]

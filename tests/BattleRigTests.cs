@@ -111,6 +111,16 @@ public class BattleRigTests : Scene
 	}
 
 	[Fact]
+	public void Portal_GlideSoonAfterATeleportStillArrives()
+	{
+		Rig();
+		var at = lp.transform.position + V(0, 0, 10);
+		lp.Teleport(at, 6); Run(2);
+		Assert.Equal(at, lp.transform.position);
+		Assert.False(lp.TeleportStreaks.isPlaying);
+	}
+
+	[Fact]
 	public void Portal_PinOnlyWithinAngleAndRange()
 	{
 		Rig();
@@ -232,6 +242,10 @@ public class BattleRigTests : Scene
 
 		PhotonNetwork.JoinOrCreateRoom("R", null, null); lp.SetRemotePlayer(me); Run();
 		Assert.NotNull(PhotonPlayer.Find(bob.ID));
+		lp.gameObject.SetActive(false); lp.gameObject.SetActive(true); Run();
+		Assert.Equal(lp, LocalPlayer.Instance);
+		lp.XP = 41; lp.SendMessage("OnApplicationPause", true);
+		Assert.Equal(41, PlayerPrefs.GetInt("experiencePointsNew"));
 		var dg = Go("Dialog"); dg.AddComponent<Canvas>(); dg.AddComponent<DialogGameOver>().OnMenu();
 		Assert.Null(PhotonPlayer.Find(bob.ID));
 		Key("d");
@@ -239,5 +253,7 @@ public class BattleRigTests : Scene
 
 		lp.XP = 42; Object.Destroy(lp.gameObject); Run();
 		Assert.Equal(42, PlayerPrefs.GetInt("experiencePointsNew"));
+		PhotonNetwork.OnEventCall?.Invoke(LevelDirector.GameStateChangeEvent, (int)GameState.WIN, bob.ID);
+		Assert.Equal(GameState.PLAYING, LevelDirector.Instance.CurrentState);
 	}
 }

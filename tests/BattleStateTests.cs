@@ -175,7 +175,7 @@ public class BattleStateTests : Scene
 		Battle();
 		var bob = PhotonNetwork.AddRemotePlayer("Bob");
 		var u = Zombie(V(0, 0, 10));
-		Run(1);
+		Make<InstructionBehavior>().OnOkay(); Run(1);
 		Assert.Equal(GameState.PLAYING, dir.CurrentState);
 		Assert.InRange(dir.TimeElapsed, 0.9f, 1.1f);
 
@@ -212,7 +212,8 @@ public class BattleStateTests : Scene
 		Battle();
 		var u = Zombie(V(0, 0, 10));
 		var ins = Make<InstructionBehavior>();
-		Run(1);
+		Run(); Assert.False(dir.TimerOn);
+		ins.OnOkay(); ins.gameObject.SetActive(true); Run(1);
 		dir.TriggerGameStateChange(GameState.PLAYING);
 		Assert.True(dir.TimeElapsed > 0.9f);
 		Key("k");
@@ -225,6 +226,17 @@ public class BattleStateTests : Scene
 		Run(0.5f);
 		Assert.True(dir.TimeElapsed > 0.4f);
 		Assert.False(ins.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void PowerUpsSpawnOnTheMasterClientOnly()
+	{
+		PU<PowerUpConsume>("Potion", "Heal");
+		PhotonNetwork.AddRemotePlayer("Bob"); PhotonNetwork.JoinRandomRoom();
+		var sp = Make<PowerUpSpawner>(); sp.MaxCount = 2; sp.SpawnTimer = V(0, 0.1f, 0.1f);
+		Make<MeshRenderer>("Quad", sp); sp.PowerUpList = new[] { Par("Potion", 1) };
+		Run(1);
+		Assert.Equal(0, sp.CurrentCount);
 	}
 
 	[Fact]

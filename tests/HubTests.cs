@@ -413,6 +413,18 @@ public class HubTests : Scene
 		Assert.True(mc.transform.Find("L").localScale == Vector3.zero);
 	}
 
+	[Fact]
+	public void BoneModify_BonesPastTheLimitStayUnscaled()
+	{
+		var z = new GameObject("Z"); z.SetActive(false);
+		var bm = z.AddComponent<BoneModify>(); bm.maxModifier = 0;
+		foreach (var n in new[] { "A", "B" }) bm.modifiers.Add(new BoneModify.BoneModifier { bone = Go(n, bm).transform, probability = 1, remainChildScale = true });
+		Go("Child", bm.modifiers[1].bone);
+		z.SetActive(true); Run();
+		Assert.InRange(bm.modifiers[0].bone.localScale.x, 1.2f, 1.4f);
+		Assert.True(bm.modifiers[1].bone.localScale == Vector3.one && bm.modifiers[1].bone.GetChild(0).localScale == Vector3.one);
+	}
+
 	// A clone within cutDepth can cut again; the clone it makes, past cutDepth, cannot.
 	[Fact]
 	public void CutDepthLimitsCuttingClones()

@@ -318,13 +318,15 @@ public class LobbyTests : Scene
 	public void MainMenu_HistoryGoesBackStepByStep()
 	{
 		var m = Menus();
-		m.ToNextMenu(1); m.ToNextMenu(2); m.ToNextMenu(3); m.ToNextMenu(5);
+		m.ToNextMenu(1); m.ToNextMenu(2); m.ToNextMenu(3); m.ToNextMenu(4); m.ToNextMenu(2);
+		m.ToPreviousMenu(); Assert.Equal((MENU)4, m.currentMenu);
 		m.ToPreviousMenu(); Assert.Equal((MENU)3, m.currentMenu);
-		m.ToPreviousMenu(); Assert.Equal((MENU)2, m.currentMenu);
-		Assert.Equal((m.menus[2].transform, m.menus[3].transform), (Slot(m.backAnimation, 0), Slot(m.backAnimation, 1)));
+		Assert.Equal((m.menus[3].transform, m.menus[4].transform), (Slot(m.backAnimation, 0), Slot(m.backAnimation, 1)));
 		m.ToPreviousMenu(); m.ToPreviousMenu(); Assert.Equal(MENU.PLAYER_STATS, m.currentMenu);
 		m.ToAuthMenu(); m.ToNextMenu(1); m.ToNextMenu(5);
 		m.ToPreviousMenu(); Assert.Equal(MENU.PLAYER_STATS, m.currentMenu);
+		m.ToAuthMenu(); m.ToNextMenu(2); bool open = m.backAnimation.IsObjectOpened();
+		m.ToPreviousMenu(); Assert.Equal(((MENU)2, open), (m.currentMenu, m.backAnimation.IsObjectOpened()));
 	}
 
 	[Fact]
@@ -344,6 +346,8 @@ public class LobbyTests : Scene
 		Run(0.4f); Assert.Equal(u.transform, root.GetChild(0));
 		Run(0.2f); Assert.Equal(u.transform, root.GetChild(1)); Assert.True(u.gameObject.activeSelf);
 		Run(0.5f); Assert.False(u.gameObject.activeSelf);
+		u.WaitAndEnable(0.5f); Run(0.4f); Assert.False(u.gameObject.activeSelf);
+		Run(0.2f); Assert.True(u.gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -21,7 +21,7 @@ public class RaiseEventOptions { }
 [System.AttributeUsage(System.AttributeTargets.Method)]
 public class PunRPC : System.Attribute { }
 
-// One local client, which is the master client and always connected, and the server's rooms.
+// One local client, always connected and the master client unless it joined a room after others, and the server's rooms.
 public static class PhotonNetwork
 {
 	public delegate void EventCallback(byte eventCode, object content, int senderId);
@@ -41,6 +41,8 @@ public static class PhotonNetwork
 	public static PhotonPlayer player { get; private set; }
 	public static string playerName { get { return player.name; } set { player.name = value; } }
 	public static bool connected { get { return true; } }
+	// The room's first player is its master; outside a room the local client is.
+	public static bool isMasterClient { get { return room == null || room.players[0] == player; } }
 	public static double time { get { return Time.now; } }
 
 	static PhotonNetwork()

@@ -9,8 +9,8 @@ public class PhotonView : MonoBehaviour
 	public int viewID { get; internal set; }
 	[field: System.NonSerialized] public PhotonPlayer owner { get; internal set; }
 
-	// Owned by the local player, or a scene object (no owner) while the local player is the master client (always here).
-	public bool isMine { get { return owner == null || owner == PhotonNetwork.player; } }
+	// Owned by the local player, or a scene object (no owner) while the local player is the master client.
+	public bool isMine { get { return owner == null ? PhotonNetwork.isMasterClient : owner == PhotonNetwork.player; } }
 
 	// A view placed in the scene gets its id on load.
 	void Awake() { if (viewID == 0) viewID = PhotonNetwork.NewViewId(); }

@@ -64,6 +64,9 @@ namespace UnityEngine
 				return new Texture2D(b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19], b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23]);
 			}
 		}
+
+		// Releases the loaded bytes.
+		public void Dispose() { bytes = new byte[0]; }
 	}
 
 	public static class Handheld
