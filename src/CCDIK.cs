@@ -42,9 +42,8 @@ public class CCDIK : MonoBehaviour
 			{
 				int i = 0;
 				// 从树顶遍历骨头列表到 endEffector
-				foreach (var t in bones)
+				foreach (var bone in bones)
 				{
-					var bone = t as Transform;
 					if (bone)
 					{
 						// 求 endEffector 到 target 的旋转

@@ -95,8 +95,7 @@ public class CollectionDirector : MonoBehaviour
 
             element.Buffs.text = stats;
 
-            string text = data[i]["imageUrl"].ToString();
-            StartCoroutine(LoadIconImage(text, element.Icon));
+            StartCoroutine(LoadIconImage(data[i]["imageUrl"].ToString(), element.Icon));
 		}
 	}
 

@@ -63,16 +63,14 @@ public class FakeVR : MonoBehaviour {
 					// Mouse moves the hand vertically in world space and sideways along the
 					// camera's right; the scroll wheel pushes it along the camera's forward at 0.1
 					// per notch.
-					Vector3 pos = tr.position + Vector3.up * moveY * speedFactor + camTrans.right * moveX * speedFactor + camTrans.forward * scrollDelta.y * 0.1f;
-					tr.position = pos;
+					tr.position += Vector3.up * moveY * speedFactor + camTrans.right * moveX * speedFactor + camTrans.forward * scrollDelta.y * 0.1f;
 				}
 			}
 		}
 		if (Input.GetKey(KeyCode.LeftAlt)) {
 			foreach (Transform tr in leftHand) {
 				if (tr) {
-					Vector3 pos = tr.position + Vector3.up * moveY * speedFactor + camTrans.right * moveX * speedFactor + camTrans.forward * scrollDelta.y * 0.1f;
-					tr.position = pos;
+					tr.position += Vector3.up * moveY * speedFactor + camTrans.right * moveX * speedFactor + camTrans.forward * scrollDelta.y * 0.1f;
 				}
 			}
 		}

@@ -26,7 +26,7 @@ public static class HexColor {
 		string g_h = GetHex(Mathf.Floor(g/16)) + GetHex(Mathf.Round(g%16));
 		string b_h = GetHex(Mathf.Floor(b/16)) + GetHex(Mathf.Round(b%16));
 		string a_h = GetHex(Mathf.Floor(a/16)) + GetHex(Mathf.Round(a%16));
-		hex += (string)(r_h + g_h + b_h + a_h);
+		hex += r_h + g_h + b_h + a_h;
 		return hex;
 	}
 
@@ -39,7 +39,7 @@ public static class HexColor {
 		string r_h = GetHex(Mathf.Floor(r/16)) + GetHex(Mathf.Round(r%16));
 		string g_h = GetHex(Mathf.Floor(g/16)) + GetHex(Mathf.Round(g%16));
 		string b_h = GetHex(Mathf.Floor(b/16)) + GetHex(Mathf.Round(b%16));
-		hex += (string)(r_h + g_h + b_h);
+		hex += r_h + g_h + b_h;
 		return hex;
 	}
 
@@ -48,7 +48,6 @@ public static class HexColor {
 		// The second F lets index 16, which Round gives for remainders of 15.5 and above, map to
 		// F.
 		string hex_map = "0123456789ABCDEFF";
-		string hex_char = hex_map[(int)index].ToString();
-		return hex_char;
+		return hex_map[(int)index].ToString();
 	}
 }

@@ -9,7 +9,6 @@ public class JunkProjectile : MonoBehaviour {
     {
         // Each projectile starts with a random impulse between PitchSpeed.x and PitchSpeed.y along
         // its forward axis.
-        var _pitch = Random.Range(PitchSpeed.x, PitchSpeed.y);
-        GetComponent<Rigidbody>().AddForce(transform.forward * _pitch, ForceMode.Impulse);
+        GetComponent<Rigidbody>().AddForce(transform.forward * Random.Range(PitchSpeed.x, PitchSpeed.y), ForceMode.Impulse);
     }
 }

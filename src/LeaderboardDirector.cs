@@ -98,7 +98,7 @@ public class LeaderboardDirector : MonoBehaviour
         for (int i = 0; i < data.Count; ++i)
         {
             // create leaderboard entry using predefined prototype
-            RectTransform newEntry = Instantiate(Entry) as RectTransform;
+            RectTransform newEntry = Instantiate(Entry);
             newEntry.SetParent(ListPanel, false);
 
             // get entry object and save leader data

@@ -518,7 +518,7 @@ public class LocalPlayer : MonoBehaviour
             return;
         }
 
-        GameObject spawned = Instantiate<GameObject>(prefab, position, rotation) as GameObject;
+        GameObject spawned = Instantiate<GameObject>(prefab, position, rotation);
         // Tags every PlayerAttack in the spawned object with the owner's playerID.
         PlayerAttack[] paList = spawned.transform.GetComponentsInChildren<PlayerAttack>();
         foreach (PlayerAttack pa in paList)

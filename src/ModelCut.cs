@@ -51,7 +51,7 @@ public class ModelCut : MonoBehaviour {
 
 		// The copy of the whole model is shrunk to hideScale, and only the matching node is scaled
 		// back up, so only that limb shows.
-		GameObject modelClone = Instantiate(gameObject) as GameObject;
+		GameObject modelClone = Instantiate(gameObject);
 		LODGroup lodGroup = modelClone.GetComponentInChildren<LODGroup>();
 		if (lodGroup) {
 			lodGroup.ForceLOD(0);

@@ -307,8 +307,7 @@ public class ProfileDirector : MonoBehaviour
     public void UpdateArmorColor(float hue)
     {
         HSBColor c = new HSBColor(hue, 0.5f, 0.7f);
-        Color c0 = c.ToColor();
-        ArmorImage.GetComponent<Image>().color = c0;
+        ArmorImage.GetComponent<Image>().color = c.ToColor();
 
         ArmorSlider.value = hue;
     }
@@ -316,8 +315,7 @@ public class ProfileDirector : MonoBehaviour
     public void UpdateFeatherColor(float hue)
     {
         HSBColor c = new HSBColor(hue, 0.5f, 0.7f);
-        Color c0 = c.ToColor();
-        FeatherImage.GetComponent<Image>().color = c0;
+        FeatherImage.GetComponent<Image>().color = c.ToColor();
 
         FeatherSlider.value = hue;
     }

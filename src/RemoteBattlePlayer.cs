@@ -451,7 +451,7 @@ public class RemoteBattlePlayer : R_RemotePlayer, IStareHandler, IInventory {
 					// Loss is half of my XP weighted by the killer's share of the combined XP,
 					// e.g. my 100 vs killer 100: 50 * 100 / 201 = 24.9, rounded to 25. The +1
 					// keeps the divisor non-zero when both are 0.
-					loss = Mathf.RoundToInt((float) XP / 2f * xp / (xp + XP + 1));
+					loss = Mathf.RoundToInt(XP / 2f * xp / (xp + XP + 1));
 
 					// Gain XP for the killer
 					pp.AddXP(loss);

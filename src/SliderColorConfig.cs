@@ -6,7 +6,6 @@ public class SliderColorConfig : MonoBehaviour {
 
     public void UpdateColor (float hue) {
 		HSBColor c = new HSBColor (hue, 0.9f, 0.7f);
-		Color c0 = c.ToColor ();
-        Popup.GetComponent<Image>().color = c0;
+        Popup.GetComponent<Image>().color = c.ToColor ();
     }
 }

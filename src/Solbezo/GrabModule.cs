@@ -40,7 +40,7 @@ namespace Solbezo
 				{
 					GrabbedObject = grabbable.gameObject;
 					grabDistance = hit.distance;
-					helper = Instantiate(HelperPrefab) as GrabHelper;
+					helper = Instantiate(HelperPrefab);
 				}
 			}
 			if (GrabbedObject == null)

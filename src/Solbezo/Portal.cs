@@ -22,9 +22,8 @@ namespace Solbezo
         // Update is called once per frame
         void Update()
         {
-            // The explicit bool cast uses Unity's overloaded check, which also treats a destroyed
-            // player object as missing.
-            if (!(bool)LocalPlayer.Instance)
+            // Unity's overloaded check also treats a destroyed player object as missing.
+            if (!LocalPlayer.Instance)
                 return;
 
             Vector3 position = LocalPlayer.Instance.Head.position;
