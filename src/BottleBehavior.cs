@@ -23,7 +23,7 @@ public class BottleBehavior : MonoBehaviour {
 			OnHit();
 		}
 
-		if (!isHit && Vector3.Dot(transform.up, new Vector3(0,1,0)) < 0.5f) {
+		if (!isHit && Vector3.Dot(transform.up, Vector3.up) < 0.5f) {
 			OnHit();
 		}
 	}

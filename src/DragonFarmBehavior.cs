@@ -47,7 +47,7 @@ public class DragonFarmBehavior : MonoBehaviour {
 			{
 				// Flies when the target sits more than about 17.5 degrees (dot 0.3) above
 				// horizontal.
-				if (Vector3.Dot(t_dirToTarget,new Vector3(0,1,0)) > 0.30f )
+				if (Vector3.Dot(t_dirToTarget,Vector3.up) > 0.30f )
 				{
 					GetComponent<Animator>().SetInteger("State",2);
 				}

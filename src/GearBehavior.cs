@@ -18,11 +18,11 @@ public class GearBehavior : MonoBehaviour
 		{
 			// A driven gear follows its driver's Speed, scaled by SpeedRatio, in degrees per
 			// second.
-			this.transform.Rotate(new Vector3(0, 1, 0), this.Driver.Speed * this.SpeedRatio * Time.deltaTime);
+			this.transform.Rotate(Vector3.up, this.Driver.Speed * this.SpeedRatio * Time.deltaTime);
 		}
 		else
 		{
-			this.transform.Rotate(new Vector3(0, 1, 0), this.Speed * Time.deltaTime);
+			this.transform.Rotate(Vector3.up, this.Speed * Time.deltaTime);
 		}
 	}
 }

@@ -25,7 +25,7 @@ public class GrassMover : MonoBehaviour {
 
         Quaternion rot = Quaternion.identity;
 
-        rot.SetFromToRotation(new Vector3(0f, 1f, 0f), rotateTo);
+        rot.SetFromToRotation(Vector3.up, rotateTo);
         transform.rotation = rot * orig;
 
         Debug.Log(orig);

@@ -115,7 +115,7 @@ public class MainMenuManager : MonoBehaviour {
 	{
 		//si el menu actual es el menu 0 no hacer nada
 		// Nor when history holds no menu to return to, since SetBackMenu would refuse.
-		if(currentMenu == (MENU) 0 || currentMenu == MENU.PLAYER_STATS || history.Count < 2)
+		if(currentMenu == MENU.USER_AUTHENTICATION || currentMenu == MENU.PLAYER_STATS || history.Count < 2)
 			return;
 		// Here child 1 holds the menu left and child 0 the one returned to, the history entry
 		// beneath the current one that SetBackMenu makes current.
@@ -159,7 +159,7 @@ public class MainMenuManager : MonoBehaviour {
 		// Only fills an empty slot; callers reset it to NONE to force a fresh lookup.
 		if(previousMenu != MENU.NONE)
 			return;
-		if(currentMenu == (MENU)0)
+		if(currentMenu == MENU.USER_AUTHENTICATION)
 		{
 			previousMenu = MENU.NONE;
 		}else

@@ -94,7 +94,7 @@ public class Spawner : MonoBehaviour
         Vector3 randompos = new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), UnityEngine.Random.Range(-0.5f, 0.5f));
 		randompos = quad.TransformPoint(randompos);
 		Quaternion qq = new Quaternion();
-		qq.SetLookRotation(quad.up, new Vector3(0f, 1f, 0f));
+		qq.SetLookRotation(quad.up, Vector3.up);
 		PhotonNetwork.InstantiateSceneObject(prefab.name, randompos, qq, 0, null);
 		Inventory.IncrementCount(rndIndex);
     }

@@ -8,6 +8,6 @@ public class TargetDiscBehavior : MonoBehaviour {
 
 	void Update () {
 		// SpinSpeed is degrees per second about the local up axis.
-		transform.Rotate (new Vector3(0f,1f,0f), SpinSpeed * Time.deltaTime);
+		transform.Rotate (Vector3.up, SpinSpeed * Time.deltaTime);
 	}
 }

@@ -71,7 +71,7 @@ public class UndeadSpawner : MonoBehaviour {
 		rot = new Quaternion();
 		// Faces the quad's up direction, so quad orientation controls which way the undead walk
 		// out.
-		rot.SetLookRotation(Squares[targetSquare].transform.up, new Vector3(0, 1, 0));
+		rot.SetLookRotation(Squares[targetSquare].transform.up, Vector3.up);
 
 		PhotonNetwork.InstantiateSceneObject(GermPrefab.name, point, rot, 0, null);
 	}
@@ -84,7 +84,7 @@ public class UndeadSpawner : MonoBehaviour {
 		Quaternion rot;
 		rot = new Quaternion();
 		// Uses this spawner's up rather than the quad's up.
-		rot.SetLookRotation(transform.up, new Vector3(0, 1, 0));
+		rot.SetLookRotation(transform.up, Vector3.up);
 
 		PhotonNetwork.InstantiateSceneObject(GermPrefab.name, point, rot, 0, null);
 	}
