@@ -9,11 +9,11 @@ public class Crossbow : MonoBehaviour {
 	public AudioClip CrossBowPull;
 	public AudioClip CrossBowFire;
 
-	public static Crossbow isntance;
+	public static Crossbow instance;
 
 	void Awake()
 	{
-		isntance = this;
+		instance = this;
 	}
 
 	// Use this for initialization

@@ -94,10 +94,10 @@ public class Equipment : MonoBehaviour {
 
 		foreach (Transform other in transform.parent)
 		{
-			var otherArmor = other.GetComponent<Equipment>();
-			if (otherArmor != null && otherArmor.Type == Type && otherArmor.ID == lastEquippedIndex)
+			var otherEquipment = other.GetComponent<Equipment>();
+			if (otherEquipment != null && otherEquipment.Type == Type && otherEquipment.ID == lastEquippedIndex)
 			{
-				otherArmor.DeselectEquipment();
+				otherEquipment.DeselectEquipment();
 				break;
 			}
 		}

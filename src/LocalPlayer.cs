@@ -248,7 +248,7 @@ public class LocalPlayer : MonoBehaviour
         // No shot while the death overlay is shown.
         if (StarGame && !DeathOverlay.gameObject.activeSelf)
         {
-            Crossbow.isntance.Fire();
+            Crossbow.instance.Fire();
             Debug.LogError("设计");
         }
     }
@@ -425,27 +425,27 @@ public class LocalPlayer : MonoBehaviour
                     Transform root = GetRoot(hit.transform);
 
                     PowerUp p = null;
-                    Undead uu = null;
+                    Undead undead = null;
 
                     if (root)
                     {
                         if (root.name.IndexOf("UndeadSoldier") > -1)
                         {
-                            uu = root.GetComponent<UndeadSoldier>();
+                            undead = root.GetComponent<UndeadSoldier>();
                         }
                         else if (root.name.IndexOf("UndeadPitcher") > -1)
                         {
-                            uu = root.GetComponent<UndeadPitcher>();
+                            undead = root.GetComponent<UndeadPitcher>();
                         }
                         else if (root.name.IndexOf("UndeadBoss") > -1)
                         {
-                            uu = root.GetComponent<UndeadBoss>();
+                            undead = root.GetComponent<UndeadBoss>();
                         }
                     }
 
-                    if (uu)
+                    if (undead)
                     {
-                        uu.takedamage();
+                        undead.takedamage();
                         break;
                     }
 
@@ -588,10 +588,10 @@ public class LocalPlayer : MonoBehaviour
     /// </summary>
     public void Teleport(Vector3 position, float speed)
     {
-        Teleport2(position, speed);
+        TeleportAtSpeed(position, speed);
     }
 
-    void Teleport2(Vector3 position, float speed)
+    void TeleportAtSpeed(Vector3 position, float speed)
     {
         // A FinishTeleporting still pending from an earlier teleport would end this one mid-flight.
         StopAllCoroutines();

@@ -14,12 +14,12 @@ public class MagicCursor : Solbezo.Cursor
     public float AppearAtDistance;
     public ParticleSystem magicParticles;
 
-    Vector3 intialScale;
+    Vector3 initialScale;
     float initialParticleSize;
 
 	public void Start()
     {
-        this.intialScale = this.transform.localScale;
+        this.initialScale = this.transform.localScale;
         initialParticleSize = magicParticles.startSize;
         this.eyeTransform = LocalPlayer.Instance.Head;
 	}
@@ -34,7 +34,7 @@ public class MagicCursor : Solbezo.Cursor
         // cursor scale and the particle size.
         float distanceFactor = (Vector3.Distance(transform.position, this.eyeTransform.position)) / AppearAtDistance;
 
-        this.transform.localScale = this.intialScale * distanceFactor;
+        this.transform.localScale = this.initialScale * distanceFactor;
         magicParticles.startSize = this.initialParticleSize * distanceFactor;
     }
 

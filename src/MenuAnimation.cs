@@ -9,7 +9,7 @@ public class MenuAnimation : MonoBehaviour {
 	/// True while the option bar is open; keeps open and close alternating so repeated calls don't
 	/// replay the tween.
 	/// </summary>
-	private bool finishAnimation = false;
+	private bool barOpen = false;
 
 	public void PlayedDown()
 	{
@@ -46,24 +46,24 @@ public class MenuAnimation : MonoBehaviour {
 
 	public void SetDropBarAnimation()
 	{
-		if(!finishAnimation)
+		if(!barOpen)
 		{
 			blackgroundAnimator.SetBool("open",true);
 			optionMenuAnimator.OpenCloseObjectAnimation();
-			finishAnimation = true;
+			barOpen = true;
 		}
 
 	}
 
 	public void SetCloseBarAnimation()
 	{
-		if(finishAnimation)
+		if(barOpen)
 		{
 			blackgroundAnimator.SetBool("open",false);
 			// Closing the bar also closes any open pop-up.
 			popUpAnimtor.SetBool("open",false);
 			optionMenuAnimator.OpenCloseObjectAnimation();
-			finishAnimation = false;
+			barOpen = false;
 		}
 		
 		

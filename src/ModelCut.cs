@@ -78,26 +78,26 @@ public class ModelCut : MonoBehaviour {
 		}
 
 		// Only the new parent's body should simulate.
-		Rigidbody rb2 = modelClone.GetComponentInChildren<Rigidbody>();
-		if (rb2) {
-			Destroy(rb2);
+		Rigidbody rb = modelClone.GetComponentInChildren<Rigidbody>();
+		if (rb) {
+			Destroy(rb);
 		}
-		rb2 = clone.GetComponent<Rigidbody>();
-		if (rb2) {
+		rb = clone.GetComponent<Rigidbody>();
+		if (rb) {
 			SphereCollider col = clone.AddComponent<SphereCollider>();
 			if (col) {
 				col.radius = 0.1f;
 				col.isTrigger = false;
 			}
 
-			rb2.isKinematic = false;
-			rb2.constraints = RigidbodyConstraints.None;
+			rb.isKinematic = false;
+			rb.constraints = RigidbodyConstraints.None;
 			// Flies outward from the model's origin at breakVelocity.
-			rb2.velocity = (modelClone.transform.position - transform.position).normalized * breakVelocity;
+			rb.velocity = (modelClone.transform.position - transform.position).normalized * breakVelocity;
 
 			Camera cam = Camera.main;
 			if (cam) {
-				rb2.angularVelocity = cam.transform.forward * breakVelocity;
+				rb.angularVelocity = cam.transform.forward * breakVelocity;
 			}
 		}
 

@@ -11,8 +11,8 @@ public class PlayerAttack : MonoBehaviour
 		if (PhotonNetwork.player.ID == playerID)
 		{
 			R_RemotePlayer player = PhotonNetwork.player.TagObject as R_RemotePlayer;
-			float rdm_d = Random.Range(Damage.x, Damage.y);
-			player.MakeAttack(target, contact, rdm_d);
+			float damage = Random.Range(Damage.x, Damage.y);
+			player.MakeAttack(target, contact, damage);
 		}
 	}
 	

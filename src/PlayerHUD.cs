@@ -114,17 +114,17 @@ public class PlayerHUD : MonoBehaviour {
 		endGameBox = Instantiate(win ? WinBox : GameOverBox, LocalPlayer.Instance.Head.position, LocalPlayer.Instance.Head.rotation) as GameObject;
 
 		Vector3 headForward = LocalPlayer.Instance.Head.forward;
-		Quaternion shootingRotation = Quaternion.LookRotation(new Vector3(headForward.x, 0, headForward.z));
+		Quaternion dialogRotation = Quaternion.LookRotation(new Vector3(headForward.x, 0, headForward.z));
 
 		GameObject dialogPrefab = win ? WinDialog : GameOverDialog;
 
 		// Four copies turned 90 degrees apart, so a dialog is in view whichever way the player
 		// faces.
 		for (int i = 0; i < 4; i++) {
-			var cd = Instantiate(dialogPrefab, LocalPlayer.Instance.transform.position, shootingRotation) as GameObject;
-			cd.transform.SetParent(endGameBox.transform);
+			var dialog = Instantiate(dialogPrefab, LocalPlayer.Instance.transform.position, dialogRotation) as GameObject;
+			dialog.transform.SetParent(endGameBox.transform);
 
-			shootingRotation *= Quaternion.AngleAxis(90, Vector3.up);
+			dialogRotation *= Quaternion.AngleAxis(90, Vector3.up);
 		}
 	}
 

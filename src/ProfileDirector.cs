@@ -571,7 +571,7 @@ public class ProfileDirector : MonoBehaviour
      *    responseData: the response json string from the server
      *    cbObject: an optional object from the initial request
      */
-    public void IncrementXPFailure(int statusCode, int resonCode, string statusMessage, object cbObject)
+    public void IncrementXPFailure(int statusCode, int reasonCode, string statusMessage, object cbObject)
     {
         Debug.LogError(ErrorText.text = "Failed to increase XP");
         Debug.LogError(statusMessage);

@@ -21,9 +21,9 @@ public static class PunPlayerPropertyExtensions
         int xpCurrent = player.GetXP();
         xpCurrent = xpCurrent + xpToAddToCurrent;
 
-        ExitGames.Client.Photon.Hashtable score = new ExitGames.Client.Photon.Hashtable();
-        score[PunPlayerXP.PlayerXPProp] = xpCurrent;
-        player.SetCustomProperties(score);
+        ExitGames.Client.Photon.Hashtable xpProp = new ExitGames.Client.Photon.Hashtable();
+        xpProp[PunPlayerXP.PlayerXPProp] = xpCurrent;
+        player.SetCustomProperties(xpProp);
     }
 
     /// <summary>
@@ -84,10 +84,10 @@ public static class PunPlayerPropertyExtensions
     /// </summary>
     public static string GetArmorColorHex(this PhotonPlayer player)
     {
-        object ph;
-        if (player.customProperties.TryGetValue(PunPlayerArmorColor.PlayerArmorColorProp, out ph))
+        object color;
+        if (player.customProperties.TryGetValue(PunPlayerArmorColor.PlayerArmorColorProp, out color))
         {
-            return (string)ph;
+            return (string)color;
         }
 
         return string.Empty;
@@ -95,10 +95,10 @@ public static class PunPlayerPropertyExtensions
 
     public static Color GetArmorColor(this PhotonPlayer player)
     {
-        object ph;
-        if (player.customProperties.TryGetValue(PunPlayerArmorColor.PlayerArmorColorProp, out ph))
+        object color;
+        if (player.customProperties.TryGetValue(PunPlayerArmorColor.PlayerArmorColorProp, out color))
         {
-            return HexColor.HexToColor((string)ph);
+            return HexColor.HexToColor((string)color);
         }
 
         return new Color(0f, 0f, 0f);
@@ -124,10 +124,10 @@ public static class PunPlayerPropertyExtensions
 
     public static string GetFeatherColorHex(this PhotonPlayer player)
     {
-        object ph;
-        if (player.customProperties.TryGetValue(PunPlayerFeatherColor.PlayerFeatherColorProp, out ph))
+        object color;
+        if (player.customProperties.TryGetValue(PunPlayerFeatherColor.PlayerFeatherColorProp, out color))
         {
-            return (string)ph;
+            return (string)color;
         }
 
         return string.Empty;
@@ -138,10 +138,10 @@ public static class PunPlayerPropertyExtensions
     /// </summary>
     public static Color GetFeatherColor(this PhotonPlayer player)
     {
-        object ph;
-        if (player.customProperties.TryGetValue(PunPlayerFeatherColor.PlayerFeatherColorProp, out ph))
+        object color;
+        if (player.customProperties.TryGetValue(PunPlayerFeatherColor.PlayerFeatherColorProp, out color))
         {
-            return HexColor.HexToColor((string)ph);
+            return HexColor.HexToColor((string)color);
         }
 
         return new Color(0f, 0f, 0f);

@@ -17,13 +17,13 @@ public class R_Character : R_Object
 
 	protected virtual void OnAttackInteraction(GameObject target, Vector3 position)
 	{
-		float rdm_d = Random.Range(Damage.x, Damage.y);
-		R_Character target_c = target.GetComponent<R_Character>();
-        if (target_c == null)
+		float damage = Random.Range(Damage.x, Damage.y);
+		R_Character targetCharacter = target.GetComponent<R_Character>();
+        if (targetCharacter == null)
             return;
 
-        rdm_d += LocalPlayer.Instance.bonusStats.Attack;
-        MakeAttack(target_c, position, rdm_d);
+        damage += LocalPlayer.Instance.bonusStats.Attack;
+        MakeAttack(targetCharacter, position, damage);
 	}
 	
 	public virtual void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)

@@ -240,10 +240,10 @@ public class RemoteBattlePlayer : R_RemotePlayer, IStareHandler, IInventory {
 		}
 
 		// head rotation
-		Quaternion headRotation = ClientPreviewHead.transform.rotation;
-		stream.Serialize(ref headRotation);
+		Quaternion rotation = ClientPreviewHead.transform.rotation;
+		stream.Serialize(ref rotation);
 		if (stream.isReading) {
-			ClientPreviewHead.transform.rotation = headRotation;
+			ClientPreviewHead.transform.rotation = rotation;
 		}
 
 		// hand position
@@ -254,10 +254,10 @@ public class RemoteBattlePlayer : R_RemotePlayer, IStareHandler, IInventory {
 		}
 
 		// hand rotation
-		headRotation = ClientPreviewHand.transform.rotation;
-		stream.Serialize(ref headRotation);
+		rotation = ClientPreviewHand.transform.rotation;
+		stream.Serialize(ref rotation);
 		if (stream.isReading) {
-			ClientPreviewHand.transform.rotation = headRotation;
+			ClientPreviewHand.transform.rotation = rotation;
 		}
 
 		// movement-jump mode
@@ -447,11 +447,11 @@ public class RemoteBattlePlayer : R_RemotePlayer, IStareHandler, IInventory {
 					var pp = PhotonPlayer.Find(source);
 					killer = pp.name;
 
-					int xp = (pp.TagObject as RemoteBattlePlayer).XP;
+					int killerXP = (pp.TagObject as RemoteBattlePlayer).XP;
 					// Loss is half of my XP weighted by the killer's share of the combined XP,
 					// e.g. my 100 vs killer 100: 50 * 100 / 201 = 24.9, rounded to 25. The +1
 					// keeps the divisor non-zero when both are 0.
-					loss = Mathf.RoundToInt(XP / 2f * xp / (xp + XP + 1));
+					loss = Mathf.RoundToInt(XP / 2f * killerXP / (killerXP + XP + 1));
 
 					// Gain XP for the killer
 					pp.AddXP(loss);
@@ -459,7 +459,7 @@ public class RemoteBattlePlayer : R_RemotePlayer, IStareHandler, IInventory {
 					// Lose XP for myself
 					PhotonNetwork.player.AddXP(-loss);
 
-					print("My XP: "+XP+", Killer's XP: "+xp+", Lose "+loss+" to "+killer);
+					print("My XP: "+XP+", Killer's XP: "+killerXP+", Lose "+loss+" to "+killer);
 				} else {
 					// Killed by something other than a player
 					loss = XP / 2;
@@ -491,7 +491,7 @@ public class RemoteBattlePlayer : R_RemotePlayer, IStareHandler, IInventory {
 
 	}
 
-	public void Kill(string msg1, string msg2) {
+	public void Kill(string title, string message) {
 
 		// Only the owning client drives death; the others follow through RpcSetHidden.
 		if (!isLocalPlayer) return;
@@ -508,7 +508,7 @@ public class RemoteBattlePlayer : R_RemotePlayer, IStareHandler, IInventory {
 		// show death countdown
 		var deathText = LocalPlayer.Instance.DeathOverlay.GetComponent<DeathCountDown>();
 		deathText.gameObject.SetActive(true);
-		deathText.Begin(msg1, msg2, 10f);
+		deathText.Begin(title, message, 10f);
 
 	}
 

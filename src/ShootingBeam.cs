@@ -5,16 +5,16 @@ public class ShootingBeam : MonoBehaviour {
 	public Vector3 StartPos;
 	public float Speed;
 	public float MinLength = 5f;
-	private Vector3 velocity;
+	private Vector3 direction;
 
 	void Start () {
 		StartPos = transform.position;
-		velocity = (TargetPos - StartPos).normalized;
+		direction = (TargetPos - StartPos).normalized;
 		// Short shots are stretched along the same direction to MinLength; a target 2 units away
 		// is moved to 5.
 		if ((TargetPos - StartPos).magnitude < MinLength)
 		{
-			TargetPos = StartPos + velocity*MinLength;
+			TargetPos = StartPos + direction*MinLength;
 		}
 		GetComponent<SuicideBehavior>().Suicide();
 	}
@@ -27,7 +27,7 @@ public class ShootingBeam : MonoBehaviour {
 
 
 		// Speed is applied per frame, not per second, as it is not scaled by deltaTime.
-		StartPos += velocity*Speed;
-		TargetPos += velocity*Speed;
+		StartPos += direction*Speed;
+		TargetPos += direction*Speed;
 	}
 }

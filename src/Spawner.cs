@@ -93,9 +93,9 @@ public class Spawner : MonoBehaviour
         
         Vector3 randompos = new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), UnityEngine.Random.Range(-0.5f, 0.5f));
 		randompos = quad.TransformPoint(randompos);
-		Quaternion qq = new Quaternion();
-		qq.SetLookRotation(quad.up, Vector3.up);
-		PhotonNetwork.InstantiateSceneObject(prefab.name, randompos, qq, 0, null);
+		Quaternion rotation = new Quaternion();
+		rotation.SetLookRotation(quad.up, Vector3.up);
+		PhotonNetwork.InstantiateSceneObject(prefab.name, randompos, rotation, 0, null);
 		Inventory.IncrementCount(rndIndex);
     }
 }

@@ -21,11 +21,11 @@ public class TossGuide : MonoBehaviour {
 			// Samples start InitTime seconds ahead; the defaults cover 0.5 to 1.4 seconds. Gravity
 			// multiplies t² directly, so a negative value bends the arc down.
 			float time = i*DeltaTime + InitTime;
-			Vector3 velocity = new Vector3(
+			Vector3 offset = new Vector3(
 				InitVel*Aim.forward.x*time,
 				InitVel*Aim.forward.y*time + Gravity*Mathf.Pow(time, 2f),
 				InitVel*Aim.forward.z*time);
-			line.SetPosition(i, Aim.position+velocity);
+			line.SetPosition(i, Aim.position+offset);
 		}
 	}
 }

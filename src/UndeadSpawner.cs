@@ -47,18 +47,18 @@ public class UndeadSpawner : MonoBehaviour {
 
 	public void SpawnOne() {
 
-		float ta = 0;
-		foreach (float ai in Area) {
-			ta += ai;
+		float totalArea = 0;
+		foreach (float area in Area) {
+			totalArea += area;
 		}
 
-		float r = Random.Range(0, ta);
-		float ca = 0;
+		float pick = Random.Range(0, totalArea);
+		float cumulativeArea = 0;
 		int targetSquare = 0;
 		for (int i = 0; i < Area.Count; i++) {
-			ca += Area[i];
+			cumulativeArea += Area[i];
 
-			if (r < ca) {
+			if (pick < cumulativeArea) {
 				targetSquare = i;
 				break;
 			}

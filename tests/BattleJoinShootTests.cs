@@ -218,7 +218,7 @@ public class BattleJoinShootTests : Scene
 	public void Rules_Shot()
 	{
 		Level(); zs.RandomHP = V2(1e4f, 1e4f); var s = Spawn(zs, V(0, 1, 5)); Run();
-		var f = Crossbow.isntance; var hp = s.HP.x;
+		var f = Crossbow.instance; var hp = s.HP.x;
 		float Hit() { f.Fire(); var d = hp - s.HP.x; hp = s.HP.x; return d; }
 		for (int i = 0; i < 20; i++) { Assert.InRange(Hit(), 35, 45); Run(.3f); }
 		Assert.InRange(Hit(), 35, 45); Assert.Equal(0, Hit()); Run(.2f); Assert.Equal(0, Hit()); Run(.1f); Assert.InRange(Hit(), 35, 45);
