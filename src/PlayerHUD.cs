@@ -35,7 +35,7 @@ public class PlayerHUD : MonoBehaviour {
 	// Update health chart
 	public void UpdateHP(Vector2 HP) {
 		// Fill is HP over max, clamped to 0..1, e.g. 30/120 gives 0.25.
-		HPChart.fillAmount = Mathf.Clamp01(HP.x / HP.y);;
+		HPChart.fillAmount = Mathf.Clamp01(HP.x / HP.y);
 	}
 
 	// an effect that occurs when the player takes damage
